@@ -1,0 +1,11 @@
+using UnityEngine;
+using System.Collections.Generic;
+using Tsvio;
+
+
+/// <summary>
+/// Asset holding a list of text tables; the list starts empty.
+/// </summary>
+public class OOFormManager : ScriptableObject {
+    public List<TextAsset> mTableList = new List<TextAsset>();
+}
