@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Tsvio;
 using admob;
 
 public class DA_AdMob : MonoBehaviour

@@ -208,17 +208,16 @@ public class AchievementManager : MonoBehaviour
 				PlayerData._intance.SavePlayerData();
 				break;
 			case "skill3":
-				// The goodItem indexer throws KeyNotFoundException if "trap", "eleck" or "storm"
-				// is absent.
-				PlayerData._intance.goodItem["trap"] += currentItem.reward;
+				// Item rewards go to skillItem, the counts PlayerData loads and saves.
+				PlayerData._intance.skillItem["trap"] += currentItem.reward;
 				PlayerData._intance.SavePlayerData();
 				break;
 			case "skill4":
-				PlayerData._intance.goodItem["eleck"] += currentItem.reward;
+				PlayerData._intance.skillItem["eleck"] += currentItem.reward;
 				PlayerData._intance.SavePlayerData();
 				break;
 			case "skill5":
-				PlayerData._intance.goodItem["storm"] += currentItem.reward;
+				PlayerData._intance.skillItem["storm"] += currentItem.reward;
 				PlayerData._intance.SavePlayerData();
 				break;
 			}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Tsvio;
 
 /// <summary>
 /// Plain data record for one creature; skills are held by name.

@@ -123,7 +123,7 @@ public class DiscoveryUI : MonoBehaviour
     {
         // Waits one frame before reading game mode and building the wave table.
         yield return null;
-        if (GameControl.gameMode == GameMode.normal)
+        if (GameControl.gameMode == _GameMode.Standard)
         {
             AddUnits();
         }
@@ -178,7 +178,7 @@ public class DiscoveryUI : MonoBehaviour
 
     void OnSpawnWave(int id)
     {
-        if (GameControl.gameMode == GameMode.normal)
+        if (GameControl.gameMode == _GameMode.Standard)
         {
             // Event wave ids are 1-based, table keys 0-based.
             int k = id - 1;
@@ -213,11 +213,8 @@ public class DiscoveryUI : MonoBehaviour
 
     void OnSpawnWaveMusicChange(int id)
     {
-        if (GameControl.gameMode == GameMode.normal)
+        if (GameControl.gameMode == _GameMode.Standard)
         {
-            // After the decrement the match is wave id equal to waves.Length, so the boss music
-            // starts at the wave event numbered one past the wave count.
-            id--;
             switch (BigMapUI.lastSelectID)
             {
                 case 3:

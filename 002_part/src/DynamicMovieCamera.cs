@@ -108,7 +108,7 @@ public class DynamicMovieCamera : MonoBehaviour {
 		initMask = mainC.cullingMask;
 		
 		mainC.cullingMask = ~((1 << LayerManager.LayerMisc()) | ( 1 << LayerManager.LayerOverlay()) |
-							  (LayerManager.LayerMiscUIOverlay()) | (1 << LayerManager.LayerNGUI()));
+							  (1 << LayerManager.LayerMiscUIOverlay()) | (1 << LayerManager.LayerNGUI()));
 		// Layer bit 0 is forced back on, so layer 0 always renders during the flight.
 		mainC.cullingMask = (mainC.cullingMask) | (1);
 		

@@ -93,7 +93,7 @@ public class SpawnButton : MonoBehaviour {
 			SpawnManager.spawnManager.isClearForSpawning=true;
 			SpawnManager.Spawn();
 			
-			if(SpawnManager.spawnManager.currentWave>1 && GameControl.gameMode==GameControl.ControlledGameMode.MainChallenge) 
+			if(SpawnManager.spawnManager.currentWave>1 && GameControl.gameMode==_GameMode.Standard) 
 			{
 				// The integer Random.Range excludes its upper bound, so the bonus is 5 to 10.
 				int quantity = Random.Range(5, 11);

@@ -55,6 +55,8 @@ public class TouchCamera : MonoBehaviour {
         EasyTouch.On_PinchOut += On_PinchOut;
         EasyTouch.On_Twist += On_Twist;
         EasyTouch.On_TwistEnd += On_TwistEnd;
+        EasyTouch.On_SwipeStart += On_SwipeStart;
+        EasyTouch.On_SwipeEnd += On_SwipeEnd;
     }
 
     /// <summary>

@@ -422,7 +422,7 @@ public class UnitHeroAttack : MonoBehaviour {
 		// Layer 0 is the fallback when targetMode matches none of the cases below.
 		LayerMask mask=(LayerMask)1;
 		
-		if(targetMode == _TargetMode.Mixed){
+		if(targetMode == _TargetMode.Both){
 			LayerMask layerTemp1 = (LayerMask) ( 1 << LayerManager.LayerCreep() );
 			LayerMask layerTemp2 = (LayerMask) ( 1 << LayerManager.LayerCreepF() );
 			mask= (LayerMask)( (int)layerTemp1 | (int)layerTemp2 );
@@ -443,7 +443,7 @@ public class UnitHeroAttack : MonoBehaviour {
 	private LayerMask GetSupportTargetMask(){
 		LayerMask mask=(LayerMask)1;
 		
-		if(targetMode == _TargetMode.Mixed){
+		if(targetMode == _TargetMode.Both){
 			LayerMask layerTemp1 = (LayerMask) ( 1 << LayerManager.LayerHero() );
 			LayerMask layerTemp2 = (LayerMask) ( 1 << LayerManager.LayerHeroF() );
 			LayerMask layerTemp3 = (LayerMask) ( 1 << LayerManager.LayerHeroUserControl() );
