@@ -171,6 +171,14 @@ namespace UnityEngine
 
         internal static void Clear()
         {
+            // The old world goes as a scene unload would: OnDisable/OnDestroy detach static event handlers.
+            foreach (GameObject go in objects.ToArray())
+            {
+                if (!go.destroyed && go.transform.parent == null)
+                {
+                    DestroyNow(go);
+                }
+            }
             foreach (GameObject go in objects)
             {
                 go.destroyed = true;
