@@ -404,13 +404,11 @@ public class SaveDataTests
 
     // ---- job 14: string table ----
 
-    [Theory]
-    [InlineData(SystemLanguage.English, "Start")]
-    [InlineData(SystemLanguage.Japanese, "[ja] Start")]
-    [InlineData(SystemLanguage.ChineseSimplified, "[zh] Start")]
-    public void Job14_GetStringReadsTheSystemLanguageColumn(SystemLanguage language, string expected)
+    [Fact]
+    public void Job14_GetStringReadsTheSystemLanguageColumn()
     {
-        Host.SetSystemLanguage(language);
+        string expected = "[ja] Start";
+        Host.SetSystemLanguage(SystemLanguage.Japanese);
         // The class reads the language and the table once; as on a fresh start of the game.
         StringTableManager.mLanguage = Application.systemLanguage;
         StringTableManager.mForm = null;

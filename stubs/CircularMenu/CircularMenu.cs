@@ -95,7 +95,8 @@ public class CircularMenu : MonoBehaviour
         Color oldColor = GUI.color;
         foreach (CircularMenuButton bt in AllButtons())
         {
-            string text = string.IsNullOrEmpty(bt.name) ? bt.btLabel : bt.name;
+            // A build button keeps the default name and is told apart by its icon, so it shows the icon's name.
+            string text = bt.name == "Button" && bt.lastTexture != null ? bt.lastTexture.name : (string.IsNullOrEmpty(bt.name) ? bt.btLabel : bt.name);
             GUI.color = bt.hilight;
             bool pressed = GUI.Button(bt.viewRectangle, text, bt.buttonStyle);
             GUI.color = oldColor;
