@@ -2,22 +2,18 @@ using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestSupport;
 
 /// <summary>
 /// Battle jobs 17 (story dialog, new-enemy cards, notices, tower pop-up) and 15 (first-battle tutorial,
 /// boss guide) on a level scene joined as the game does (the toolkit's real GameControl and
 /// SpawnManager), NGUI clicks sent by handler name. Each test checks that nothing threw in a frame.
 /// </summary>
-public class BattleUITests : IDisposable
+public class BattleUITests : WorldTest
 {
-    readonly StringWriter errors = new StringWriter();
-    readonly TextWriter oldError = Console.Error;
-    readonly string dataDir;
 
     public BattleUITests()
     {
-        dataDir = TestSupport.NewWorld();
-        Console.SetError(errors);
         FadeAnim.isFading = false;
         UnitHeroTower.SettingRallyPoint = false;
         UICamera.hoveredObject = null;
@@ -25,17 +21,12 @@ public class BattleUITests : IDisposable
         SoundManager.playedSFX.Clear();
     }
 
-    public void Dispose()
+    public override void Dispose()
     {
         // Leave the level as the game does (a scene load disables its objects): static events drop its handlers.
         Host.RegisterScene("WorldMap", delegate { });
         Application.LoadLevel("WorldMap");
-        Console.SetError(oldError);
-    }
-
-    void NoErrors()
-    {
-        Assert.Equal("", errors.ToString());
+        base.Dispose();
     }
 
     // ---- the level scene ----
@@ -58,46 +49,9 @@ public class BattleUITests : IDisposable
         public DynamicGuide guide;
     }
 
-    static GameObject Obj(string name, GameObject parent = null, bool active = true)
-    {
-        GameObject go = new GameObject(name);
-        if (parent != null)
-            go.transform.parent = parent.transform;
-        go.SetActive(active);
-        return go;
-    }
-
-    static T Add<T>(string name, GameObject parent, bool active = true) where T : Component
-    {
-        return Obj(name, parent, active).AddComponent<T>();
-    }
-
-    /// <summary>A scene object whose inspector fields are set before it wakes.</summary>
-    static T Wake<T>(string name, Action<T> setup) where T : Component
-    {
-        GameObject go = Obj(name, null, false);
-        T c = go.AddComponent<T>();
-        setup(c);
-        go.SetActive(true);
-        return c;
-    }
-
     static GameObject Child(GameObject go, string path)
     {
         return go.transform.Find(path).gameObject;
-    }
-
-    /// <summary>The persistent PlayerData after its Start.</summary>
-    static PlayerData LoadSave()
-    {
-        PlayerData pd = Wake<PlayerData>("PlayerData", p =>
-        {
-            p.tasset = TestSupport.ResourceText("PlayerData");
-            p.fpath = "save.dat";
-            p.commondata = "data-key";
-        });
-        Host.RunFrames(1);
-        return pd;
     }
 
     /// <summary>
@@ -249,12 +203,7 @@ public class BattleUITests : IDisposable
         messages[35] = "Early call bonus";
         Wake<ScreenSkillManager>("ScreenSkills", m => { m.items = items; m.cdCircles = circles; m.icons = icons; m.messageItems = messages; });
 
-        GameObject cm = Obj("CircleMenu", null, false);
-        CircularMenu menu = cm.AddComponent<CircularMenu>();
-        menu.menuCategories.Add(new CircularMenuCategory(menu));
-        L.circle = cm.AddComponent<GameCircleMenu>();
-        L.circle.menu = menu;
-        cm.SetActive(true);
+        L.circle = CircleMenu();
 
         L.spawnBt = Obj("SpawnButton", L.root);
         foreach (string c in new string[] { "bg", "Label", "Circle" })
@@ -381,37 +330,12 @@ public class BattleUITests : IDisposable
         return L;
     }
 
-    /// <summary>An NGUI button's message (UIButtonMessage) to its target, with the button when it passes it.</summary>
-    static void Click(Component target, string handler, object arg = null)
-    {
-        Click(target.gameObject, handler, arg);
-    }
-
-    static void Click(GameObject target, string handler, object arg = null)
-    {
-        target.SendMessage(handler, arg);
-    }
-
     /// <summary>The door button: the first tap selects it, the second calls the next wave.</summary>
     static void CallWave(Level L)
     {
         Click(L.spawnBt, "OnButtonClick");
         Assert.True(Child(L.spawnBt, "Label").activeSelf);
         Click(L.spawnBt, "OnButtonClick");
-    }
-
-    static void Seconds(float s)
-    {
-        Host.RunFrames((int)Math.Round(s * 30));
-    }
-
-    static void Tap(Vector3 world)
-    {
-        Vector3 screen = Camera.main.WorldToScreenPoint(world);
-        Host.SetMouse(screen, true);
-        Host.RunFrames(1);
-        Host.SetMouse(screen, false);
-        Host.RunFrames(1);
     }
 
     static void Swipe()
@@ -537,6 +461,26 @@ public class BattleUITests : IDisposable
         Seconds(1.2f);
         Assert.False(L.notices[0].gameObject.activeSelf);
         Assert.Equal(Color.white, L.notices[0].color);
+        NoErrors();
+    }
+
+    [Fact]
+    public void Job20_BossMusicStartsWithTheLastWave()
+    {
+        // Level 3's boss music comes with its last wave (the third), not before.
+        SoundManager.currentConnection = null;
+        Level L = BuildLevel(_GameMode.Standard, 3, true);
+        Host.RunFrames(2);
+        Click(L.dialog, "CloseDialogBT");
+        Seconds(1.6f);
+        Click(L.towerPanel, "Close");
+        CallWave(L);
+        CallWave(L);
+        Assert.Equal(2, SpawnManager.spawnManager.currentWave);
+        Assert.Null(SoundManager.currentConnection);
+        CallWave(L);
+        Assert.Equal(3, SpawnManager.spawnManager.currentWave);
+        Assert.Equal("BigBoss", SoundManager.currentConnection);
         NoErrors();
     }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static TestSupport;
 
 /// <summary>
 /// Cameras (job 34) and the small scripts (job 35), built as a level scene joins them: the main
@@ -31,41 +32,6 @@ public class CameraAndScriptTests
     }
 
     // ---- scene building ----
-
-    static GameObject Go(string path, GameObject parent = null)
-    {
-        GameObject at = parent;
-        foreach (string name in path.Split('/'))
-        {
-            Transform t = at == null ? null : at.transform.Find(name);
-            if (t == null)
-            {
-                GameObject g = new GameObject(name);
-                if (at != null)
-                {
-                    g.transform.parent = at.transform;
-                }
-                at = g;
-            }
-            else
-            {
-                at = t.gameObject;
-            }
-        }
-        return at;
-    }
-
-    static T Add<T>(GameObject parent, string path) where T : Component
-    {
-        return Go(path, parent).AddComponent<T>();
-    }
-
-    static GameObject Hidden(string path, GameObject parent = null)
-    {
-        GameObject g = Go(path, parent);
-        g.SetActive(false);
-        return g;
-    }
 
     /// <summary>
     /// A cinematic camera prefab: DynamicMovieCamera, its ORNavigation, and one path (ORPath +

@@ -1,24 +1,20 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestSupport;
 
 /// <summary>
 /// Battle jobs 23-29, 31 and 33: towers, barracks, reinforcements, the hero and the creeps fighting,
 /// built as a level scene joins them (the game's components and the toolkit's, inspector fields
 /// set), frames run, taps made. Every test also checks that nothing threw inside a frame.
 /// </summary>
-public class CombatTests : IDisposable
+public class CombatTests : WorldTest
 {
-    readonly StringWriter errors = new StringWriter();
-    readonly TextWriter oldError = Console.Error;
     readonly GameMainUI2 ui;
 
     public CombatTests()
     {
-        TestSupport.NewWorld();
-        Console.SetError(errors);
         UnitHero.lastSelectedHero = null;
 
         GameObject cam = Obj("Main Camera", new Vector3(0, 20, -10));
@@ -41,16 +37,6 @@ public class CombatTests : IDisposable
         ui.globalCross.gameObject.SetActive(false);
     }
 
-    public void Dispose()
-    {
-        Console.SetError(oldError);
-    }
-
-    void NoErrors()
-    {
-        Assert.Equal("", errors.ToString());
-    }
-
     // ---- scene building ----
 
     static GameObject Obj(string name, Vector3 pos, GameObject parent = null)
@@ -70,15 +56,6 @@ public class CombatTests : IDisposable
         return go;
     }
 
-    static T Wake<T>(string name, Action<T> setup) where T : Component
-    {
-        GameObject go = Prefab(name);
-        T c = go.AddComponent<T>();
-        setup(c);
-        go.SetActive(true);
-        return c;
-    }
-
     static AnimationClip Clip(string name, float length)
     {
         AnimationClip c = new AnimationClip();
@@ -95,19 +72,6 @@ public class CombatTests : IDisposable
         s.range = range;
         s.cooldown = cooldown;
         return s;
-    }
-
-    /// <summary>The persistent PlayerData after its Start (the save template on a first run).</summary>
-    static PlayerData LoadSave()
-    {
-        PlayerData pd = Wake<PlayerData>("PlayerData", p =>
-        {
-            p.tasset = TestSupport.ResourceText("PlayerData");
-            p.fpath = "save.dat";
-            p.commondata = "data-key";
-        });
-        Host.RunFrames(1);
-        return pd;
     }
 
     /// <summary>A melee hero prefab (player hero or soldier) with its move marker.</summary>
@@ -169,27 +133,6 @@ public class CombatTests : IDisposable
         w.spawnPos = Obj("Door", door).transform;
         w.rallyPos = Obj("Rally", rally).transform;
         return w;
-    }
-
-    static void Seconds(float s)
-    {
-        Host.RunFrames((int)Math.Round(s * 30));
-    }
-
-    static void Tap(Vector3 world)
-    {
-        Vector3 screen = Camera.main.WorldToScreenPoint(world);
-        Host.SetMouse(screen, true);
-        Host.RunFrames(1);
-        Host.SetMouse(screen, false);
-        Host.RunFrames(1);
-    }
-
-    static float Flat(Vector3 a, Vector3 b)
-    {
-        a.y = 0;
-        b.y = 0;
-        return Vector3.Distance(a, b);
     }
 
     // ---- jobs ----

@@ -4,6 +4,7 @@ using System.IO;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static TestSupport;
 
 /// <summary>
 /// Front-end jobs (title, world map, level detail, hero hall, tutorials, scene changes, ads), each
@@ -31,42 +32,6 @@ public class FrontEndTests
     }
 
     // ---- scene building ----
-
-    /// <summary>The object at path under parent (or the root), made when missing.</summary>
-    static GameObject Go(string path, GameObject parent = null)
-    {
-        GameObject at = parent;
-        foreach (string name in path.Split('/'))
-        {
-            Transform t = at == null ? null : at.transform.Find(name);
-            if (t == null)
-            {
-                GameObject g = new GameObject(name);
-                if (at != null)
-                {
-                    g.transform.parent = at.transform;
-                }
-                at = g;
-            }
-            else
-            {
-                at = t.gameObject;
-            }
-        }
-        return at;
-    }
-
-    static T Add<T>(GameObject parent, string path) where T : Component
-    {
-        return Go(path, parent).AddComponent<T>();
-    }
-
-    static GameObject Hidden(string path, GameObject parent)
-    {
-        GameObject g = Go(path, parent);
-        g.SetActive(false);
-        return g;
-    }
 
     static bool Shown(GameObject g, string path = null)
     {

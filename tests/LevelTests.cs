@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestSupport;
 
 /// <summary>
 /// Battle jobs 18-22, 30 and 32 on a level scene joined as the game joins it: the toolkit's
@@ -10,32 +10,33 @@ using Xunit;
 /// circle menu, screen skills and save. NGUI clicks are sent as messages, IMGUI menu buttons pressed,
 /// world taps made with the mouse. Every test also checks that nothing threw inside a frame.
 /// </summary>
-public class LevelTests : IDisposable
+public class LevelTests : WorldTest
 {
-    readonly StringWriter errors = new StringWriter();
-    readonly TextWriter oldError = Console.Error;
-    string dataDir;
     Level level;
 
     public LevelTests()
     {
-        Console.SetError(errors);
-        Fresh();
+        Statics();
     }
 
-    public void Dispose()
+    public override void Dispose()
     {
         // Leave the level as the game does, so static events drop its handlers.
         Application.LoadLevel("WorldMap");
-        Console.SetError(oldError);
+        base.Dispose();
     }
 
-    /// <summary>A new world with the scenes the leave buttons load.</summary>
+    /// <summary>A new world (the level left first).</summary>
     void Fresh()
     {
-        if (dataDir != null)
-            Application.LoadLevel("WorldMap");
+        Application.LoadLevel("WorldMap");
         dataDir = TestSupport.NewWorld();
+        Statics();
+    }
+
+    /// <summary>The statics a level leaves set back, and the scenes the leave buttons load.</summary>
+    void Statics()
+    {
         FadeAnim.isFading = false;
         UnitHeroTower.SettingRallyPoint = false;
         UnitHeroTower.lastSettingTower = null;
@@ -44,11 +45,6 @@ public class LevelTests : IDisposable
         LevelDetailUI.LevelHardFactor = 1f;
         Host.RegisterScene("WorldMap", delegate { });
         Host.RegisterScene("Shop", delegate { });
-    }
-
-    void NoErrors()
-    {
-        Assert.Equal("", errors.ToString());
     }
 
     // ---- the level scene ----
@@ -70,35 +66,11 @@ public class LevelTests : IDisposable
         public UILabel[] notices;
     }
 
-    static GameObject Obj(string name, GameObject parent = null, bool active = true)
-    {
-        GameObject go = new GameObject(name);
-        if (parent != null)
-            go.transform.parent = parent.transform;
-        go.SetActive(active);
-        return go;
-    }
-
-    static T Add<T>(string name, GameObject parent, bool active = true) where T : Component
-    {
-        return Obj(name, parent, active).AddComponent<T>();
-    }
-
     static GameObject At(string name, Vector3 pos, GameObject parent = null)
     {
         GameObject go = Obj(name, parent);
         go.transform.position = pos;
         return go;
-    }
-
-    /// <summary>A scene object whose inspector fields are set before it wakes.</summary>
-    static T Wake<T>(string name, Action<T> setup) where T : Component
-    {
-        GameObject go = Obj(name, null, false);
-        T c = go.AddComponent<T>();
-        setup(c);
-        go.SetActive(true);
-        return c;
     }
 
     static TowerStat Stat(int cost, float damage, float range)
@@ -112,25 +84,11 @@ public class LevelTests : IDisposable
         return s;
     }
 
-    /// <summary>The persistent save after its Start; a second one reads what the first saved.</summary>
-    static PlayerData LoadSave()
-    {
-        PlayerData pd = Wake<PlayerData>("PlayerData", p =>
-        {
-            p.tasset = TestSupport.ResourceText("PlayerData");
-            p.fpath = "save.dat";
-            p.commondata = "data-key";
-        });
-        UnityEngine.Object.DontDestroyOnLoad(pd.gameObject);
-        Host.RunFrames(1);
-        return pd;
-    }
-
     /// <summary>Level 2 (unlocked) entered from the map, as the scene "Level2"; reloads rebuild it.</summary>
     Level Start(_GameMode mode, int lives, int waves, int lifeCost, int traps = 3)
     {
         Obj("SwitchControl").AddComponent<FadeAnim>();
-        PlayerData save = LoadSave();
+        PlayerData save = LoadSave(true);
         save.currentLevel = 2;
         save.skillItem["trap"] = traps;
         BigMapUI.lastSelectID = 2;
@@ -285,12 +243,7 @@ public class LevelTests : IDisposable
             icons[k] = Obj("Icon" + k, Obj("IconParent" + k, root));
         Wake<ScreenSkillManager>("ScreenSkills", m => { m.items = items; m.cdCircles = circles; m.icons = icons; m.messageItems = messages; });
 
-        GameObject cm = Obj("CircleMenu", null, false);
-        CircularMenu menu = cm.AddComponent<CircularMenu>();
-        menu.menuCategories.Add(new CircularMenuCategory(menu));
-        L.circle = cm.AddComponent<GameCircleMenu>();
-        L.circle.menu = menu;
-        cm.SetActive(true);
+        L.circle = CircleMenu();
 
         L.spawnBt = Obj("SpawnButton", root);
         Obj("bg", L.spawnBt, false);
@@ -381,11 +334,6 @@ public class LevelTests : IDisposable
 
     // ---- input and time ----
 
-    static void Click(Component target, string handler, object arg = null)
-    {
-        target.gameObject.SendMessage(handler, arg);
-    }
-
     /// <summary>The door button: the first tap selects it, the second calls the next wave.</summary>
     static void CallWave(Level L)
     {
@@ -393,25 +341,11 @@ public class LevelTests : IDisposable
         L.spawnBt.SendMessage("OnButtonClick");
     }
 
-    static void Seconds(float s)
-    {
-        Host.RunFrames((int)Math.Round(s * 30));
-    }
-
     static void Until(Func<bool> done, float maxSeconds)
     {
         for (int i = 0; i < maxSeconds * 30 && !done(); i++)
             Host.RunFrames(1);
         Assert.True(done());
-    }
-
-    static void Tap(Vector3 world)
-    {
-        Vector3 screen = Camera.main.WorldToScreenPoint(world);
-        Host.SetMouse(screen, true);
-        Host.RunFrames(1);
-        Host.SetMouse(screen, false);
-        Host.RunFrames(1);
     }
 
     /// <summary>A needs-confirmation menu button: the first press selects it, the second uses it.</summary>
@@ -428,13 +362,6 @@ public class LevelTests : IDisposable
             if (c.gameObject.activeInHierarchy)
                 list.Add(c);
         return list;
-    }
-
-    static float Flat(Vector3 a, Vector3 b)
-    {
-        a.y = 0;
-        b.y = 0;
-        return Vector3.Distance(a, b);
     }
 
     // ---- issue 7: the battle's flow ----
@@ -582,7 +509,7 @@ public class LevelTests : IDisposable
         Assert.True(L.starLeft.activeSelf && L.starRight.activeSelf);
         Assert.Equal("1", L.escapeLabel.text);
         Assert.Equal("x 4", L.winBonus.transform.Find("No").GetComponent<UILabel>().text);
-        PlayerData saved = LoadSave();
+        PlayerData saved = LoadSave(true);
         Assert.Equal(3, (int)saved.levelStar["Level2"][0]);
         Assert.Equal(3, (int)saved.currentLevel);
         Assert.Equal(4, (int)saved.gems);
@@ -598,7 +525,7 @@ public class LevelTests : IDisposable
         Assert.Equal("1", L.winCount.text);
         Assert.True(L.bossBonus.transform.Find("gem").gameObject.activeSelf);
         Assert.Equal("x 5", L.bossBonus.transform.Find("No").GetComponent<UILabel>().text);
-        saved = LoadSave();
+        saved = LoadSave(true);
         Assert.Equal(1, (int)saved.levelStar["Level2"][3]);
         Assert.Equal(5, (int)saved.gems);
         NoErrors();
@@ -734,7 +661,7 @@ public class LevelTests : IDisposable
         UnitCreep creep = Active<UnitCreep>()[0];
         Until(() => creep.HPAttribute.HP < 500, 6);
         Assert.Equal(350f, creep.HPAttribute.HP);
-        Assert.Equal(0, (int)LoadSave().skillItem["trap"]);
+        Assert.Equal(0, (int)LoadSave(true).skillItem["trap"]);
 
         // With no items left the slot stays disarmed and keeps its empty look.
         L.trapSlot.SendMessage("OnSlotClick", L.trapSlot);

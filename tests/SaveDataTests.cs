@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestSupport;
 
 /// <summary>
 /// Save data jobs (2 save, 12 achievements, 13 encyclopedia, 14 string table): the components set
@@ -20,17 +21,6 @@ public class SaveDataTests
 
     // ---- scene building ----
 
-    /// <summary>A component added while its object is inactive, set up, then woken (Awake).</summary>
-    static T Wake<T>(string name, Action<T> setup) where T : Component
-    {
-        GameObject go = new GameObject(name);
-        go.SetActive(false);
-        T c = go.AddComponent<T>();
-        setup(c);
-        go.SetActive(true);
-        return c;
-    }
-
     static T Child<T>(GameObject parent, string name) where T : Component
     {
         GameObject go = new GameObject(name);
@@ -38,23 +28,10 @@ public class SaveDataTests
         return go.AddComponent<T>();
     }
 
-    /// <summary>The persistent PlayerData after its Start (first run copies the template).</summary>
-    static PlayerData Player()
-    {
-        PlayerData pd = Wake<PlayerData>("PlayerData", p =>
-        {
-            p.tasset = TestSupport.ResourceText("PlayerData");
-            p.fpath = "save.dat";
-            p.commondata = "data-key";
-        });
-        Host.RunFrames(1);
-        return pd;
-    }
-
     static PlayerData Reload(PlayerData old)
     {
         UnityEngine.Object.DestroyImmediate(old.gameObject);
-        return Player();
+        return LoadSave();
     }
 
     static AchievementManager Achievements()
@@ -86,7 +63,7 @@ public class SaveDataTests
     [Fact]
     public void Job02_FirstRunCopiesTemplateAndSavedValuesReadBack()
     {
-        PlayerData pd = Player();
+        PlayerData pd = LoadSave();
         string file = Path.Combine(dir, "save.dat");
         Assert.True(File.Exists(file));
         Assert.Contains("PlayerUserData", SavedText(file));
@@ -149,7 +126,7 @@ public class SaveDataTests
     public void Job02_SaveStampedByAnotherDeviceIsIllegal()
     {
         Host.SetDevice("device-A", "ModelA");
-        PlayerData pd = Player();
+        PlayerData pd = LoadSave();
         pd.gems = 50;
         pd.SavePlayerData();
         pd = Reload(pd);
@@ -175,7 +152,7 @@ public class SaveDataTests
     [Fact]
     public void Job12_ProgressEarnsRewardsPaidIntoSaveAndTableKeepsThem()
     {
-        PlayerData pd = Player();
+        PlayerData pd = LoadSave();
         AchievementManager am = Achievements();
         Assert.True(File.Exists(Path.Combine(dir, "Achievement.txt")));
         Dictionary<int, AchievementItem> items = am.ACHIEVEMENTS_MAIN;
@@ -237,7 +214,7 @@ public class SaveDataTests
     [Fact]
     public void Job12_ScreenListsEveryAchievementWithItsProgress()
     {
-        Player();
+        LoadSave();
         AchievementManager am = Achievements();
         AddProgress(am, 3, 4);
 

@@ -49,7 +49,6 @@ public class CBManager : MonoBehaviour
         public long id;
         public string username;
         public string password;
-        public string email;
         public Hashtable customData = new Hashtable();
         public List<long> friends = new List<long>();
         public List<CBInventory> inventory = new List<CBInventory>();
@@ -168,7 +167,6 @@ public class CBManager : MonoBehaviour
             a.id = ++lastId;
             a.username = username;
             a.password = password;
-            a.email = email;
             a.customData = new Hashtable(customData);
             accounts.Add(a);
             loggedUser = MakeUser<T>(a);

@@ -7,10 +7,6 @@ public class CBUser
     public string username = string.Empty;
     public Hashtable customData = new Hashtable();
 
-    public CBUser()
-    {
-    }
-
     /// <summary>
     /// Saves customData to the account -> CBManager.OnUpdateUser.
     /// </summary>

@@ -18,7 +18,6 @@ public class GemCodeServer : IDisposable
     Dictionary<string, int> codes;
     HashSet<string> used = new HashSet<string>();
     HttpListener listener;
-    Thread thread;
 
     public GemCodeServer(Dictionary<string, int> codes)
     {
@@ -31,7 +30,7 @@ public class GemCodeServer : IDisposable
         listener = new HttpListener();
         listener.Prefixes.Add(baseUrl);
         listener.Start();
-        thread = new Thread(Serve);
+        Thread thread = new Thread(Serve);
         thread.IsBackground = true;
         thread.Start();
     }

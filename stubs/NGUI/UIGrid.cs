@@ -1,17 +1,9 @@
-// Stand-in for NGUI's UIGrid: lays its active children out in a row or column of fixed-size cells.
+// Stand-in for NGUI's UIGrid: lays its active children out in a row of fixed-size cells.
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement
-    {
-        Horizontal,
-        Vertical,
-    }
-
-    public Arrangement arrangement = Arrangement.Horizontal;
     public float cellWidth = 200f;
-    public float cellHeight = 200f;
 
     /// <summary>Active children, in child order, go to cells 0, 1, 2...; inactive ones are skipped.</summary>
     public void Reposition()
@@ -21,11 +13,7 @@ public class UIGrid : MonoBehaviour
         {
             if (!t.gameObject.activeSelf)
                 continue;
-            float z = t.localPosition.z;
-            if (arrangement == Arrangement.Horizontal)
-                t.localPosition = new Vector3(cellWidth * cell, 0f, z);
-            else
-                t.localPosition = new Vector3(0f, -cellHeight * cell, z);
+            t.localPosition = new Vector3(cellWidth * cell, 0f, t.localPosition.z);
             cell++;
         }
     }

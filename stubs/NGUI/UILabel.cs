@@ -1,6 +1,4 @@
 // Stand-in for NGUI's UILabel: a widget showing a text exactly as it was set (colour markup included).
-using UnityEngine;
-
 public class UILabel : UIWidget
 {
     public string text = "";

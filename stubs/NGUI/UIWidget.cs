@@ -6,7 +6,7 @@ public class UIWidget : MonoBehaviour
     public Color color = Color.white;
 
     /// <summary>Rounds the widget's position and size to whole pixels.</summary>
-    public virtual void MakePixelPerfect()
+    public void MakePixelPerfect()
     {
         Vector3 p = transform.localPosition;
         transform.localPosition = new Vector3((float)System.Math.Round(p.x), (float)System.Math.Round(p.y), p.z);

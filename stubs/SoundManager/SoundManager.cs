@@ -10,7 +10,6 @@ public class SoundManager
     /// Names of the clips played (not while SFX are muted), oldest first.
     /// </summary>
     public static List<string> playedSFX = new List<string>();
-    public static AudioClip lastSFX;
     /// <summary>
     /// The music playlist playing; null when stopped.
     /// </summary>
@@ -40,7 +39,6 @@ public class SoundManager
     {
         if (clip == null || sfxMuted)
             return;
-        lastSFX = clip;
         playedSFX.Add(clip.name);
     }
 

@@ -64,6 +64,4 @@ public enum _GameMode
 
 public enum _Orientation
 {
-    Horizontal,
-    Vertical
 }

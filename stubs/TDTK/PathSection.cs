@@ -7,7 +7,6 @@ public class PathSection
     public PlatformTD platform;
 
     private List<Vector3> points;
-    private int pathID;
 
     public PathSection(Vector3 point, PlatformTD p)
     {
@@ -23,6 +22,6 @@ public class PathSection
 
     public int GetPathID()
     {
-        return pathID;
+        return 0;
     }
 }

@@ -53,8 +53,6 @@ namespace UnityEngine
 
         public AnimationState this[string name] { get { return Find(name); } }
 
-        public bool isPlaying { get { return states.Exists(s => s.enabled); } }
-
         public bool IsPlaying(string name)
         {
             AnimationState s = Find(name);
@@ -128,8 +126,7 @@ namespace UnityEngine
             states = new List<AnimationState>();
             foreach (AnimationState s in ((Animation)src).states)
             {
-                AnimationState c = (AnimationState)s.GetType().GetMethod("MemberwiseClone", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(s, null);
-                states.Add(c);
+                states.Add((AnimationState)Cloner.CloneMemberwise(s));
             }
         }
 

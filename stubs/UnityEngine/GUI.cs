@@ -83,7 +83,6 @@ namespace UnityEngine
         }
 
         public static void Label(Rect position, string text) { DrawLabel(text); }
-        public static void Box(Rect position, string text) { drawn.Add(text); }
         public static bool Button(Rect position, string text, GUIStyle style) { return DrawButton(text); }
 
         public static void DrawTexture(Rect position, Texture image)

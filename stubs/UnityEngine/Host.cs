@@ -78,7 +78,6 @@ namespace UnityEngine
             for (int i = 0; i < touches.Length; i++)
             {
                 touches[i].position = screenPositions[i];
-                touches[i].fingerId = i;
             }
             Input.touches = touches;
         }

@@ -37,8 +37,6 @@ namespace UnityEngine
 
         public static bool operator !=(Object a, Object b) { return !(a == b); }
 
-        public override bool Equals(object o) { return ReferenceEquals(this, o); }
-        public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         public static Object Instantiate(Object original)
@@ -49,11 +47,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             return Cloner.Clone(original, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Cloner.Clone(original, false, Vector3.zero, Quaternion.identity);
         }
 
         public static void Destroy(Object obj)
@@ -71,15 +64,7 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object obj)
         {
-            GameObject go = obj as GameObject;
-            if (obj is Component)
-            {
-                go = ((Component)obj).gameObject;
-            }
-            if (go)
-            {
-                go.transform.root.gameObject.persistent = true;
-            }
+            ((GameObject)obj).transform.root.gameObject.persistent = true;
         }
 
         public static Object FindObjectOfType(Type type)
@@ -124,10 +109,6 @@ namespace UnityEngine
         internal static Object Clone(Object original, bool placed, Vector3 position, Quaternion rotation)
         {
             GameObject srcGo = original as GameObject;
-            if (original is Component)
-            {
-                srcGo = ((Component)original).gameObject;
-            }
             if (srcGo == null)
             {
                 Object copy = (Object)CloneMemberwise(original);
@@ -153,7 +134,7 @@ namespace UnityEngine
             {
                 World.Activate(root);
             }
-            return map[original];
+            return root;
         }
 
         static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
@@ -186,7 +167,7 @@ namespace UnityEngine
             return go;
         }
 
-        static object CloneMemberwise(object o)
+        internal static object CloneMemberwise(object o)
         {
             MethodInfo mc = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
             return mc.Invoke(o, null);

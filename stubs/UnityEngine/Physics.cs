@@ -44,7 +44,7 @@ namespace UnityEngine
         public bool enabled = true;
         public bool isTrigger;
 
-        public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+        public virtual Bounds bounds { get { return new Bounds(Vector3.zero); } }
 
         internal bool Counts { get { return enabled && !destroyed && gameObject.activeInHierarchy; } }
 
@@ -73,7 +73,7 @@ namespace UnityEngine
 
         public override Bounds bounds
         {
-            get { return new Bounds(WorldCenter, Vector3.one * (2f * WorldRadius)); }
+            get { return new Bounds(Vector3.one * (2f * WorldRadius)); }
         }
 
         internal override float DistanceTo(Vector3 p)
@@ -116,7 +116,7 @@ namespace UnityEngine
 
         public override Bounds bounds
         {
-            get { return new Bounds(transform.TransformPoint(center), HalfExtents * 2f); }
+            get { return new Bounds(HalfExtents * 2f); }
         }
 
         internal override float DistanceTo(Vector3 p)

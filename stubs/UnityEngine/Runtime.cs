@@ -235,7 +235,6 @@ namespace UnityEngine
             Time.realtimeSinceStartup += 1f / 30f;
             Time.frameCount++;
             Input.BeginFrame();
-            Coroutines.endOfFramePassed = false;
 
             List<MonoBehaviour> list = LiveBehaviours(false);
             foreach (MonoBehaviour mb in list)
@@ -257,13 +256,12 @@ namespace UnityEngine
                     Messages.Call(mb, "Update");
                 }
             }
-            Coroutines.Step(false);
+            Coroutines.Step();
             Invokes.Step();
             Animation.StepAll();
             CallAll(LiveBehaviours(true), "LateUpdate");
             GUI.BeginPass();
             CallAll(LiveBehaviours(true), "OnGUI");
-            Coroutines.Step(true);
             Physics.CheckTriggers();
             List<Object> dying = new List<Object>(pendingDestroy);
             pendingDestroy.Clear();
@@ -429,12 +427,20 @@ namespace UnityEngine
 
         internal static void Broadcast(GameObject go, string name, object value, bool hasValue, SendMessageOptions options)
         {
-            bool received = false;
-            foreach (Transform t in go.GetComponentsInChildren<Transform>(false))
+            Report(SendDown(go, name, value, hasValue), go, name, options);
+        }
+
+        static bool SendDown(GameObject go, string name, object value, bool hasValue)
+        {
+            bool received = SendTo(go, name, value, hasValue);
+            foreach (Transform t in go.transform)
             {
-                received |= SendTo(t.gameObject, name, value, hasValue);
+                if (t.gameObject.activeInHierarchy)
+                {
+                    received |= SendDown(t.gameObject, name, value, hasValue);
+                }
             }
-            Report(received, go, name, options);
+            return received;
         }
 
         internal static void Upwards(GameObject go, string name, object value, bool hasValue, SendMessageOptions options)
@@ -451,7 +457,6 @@ namespace UnityEngine
     static class Coroutines
     {
         internal static List<Coroutine> all = new List<Coroutine>();
-        internal static bool endOfFramePassed;
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
@@ -517,20 +522,12 @@ namespace UnityEngine
             {
                 co.waitUntil = Time.time + ((WaitForSeconds)w).seconds;
             }
-            if (w is WaitForEndOfFrame && World.inFrame && !Coroutines.endOfFramePassed)
-            {
-                co.waitFrame = Time.frameCount;
-            }
         }
 
-        static bool Ready(Coroutine co, bool endOfFrame)
+        static bool Ready(Coroutine co)
         {
             object w = co.waitFor;
-            if (w is WaitForEndOfFrame)
-            {
-                return endOfFrame && Time.frameCount >= co.waitFrame;
-            }
-            if (endOfFrame || Time.frameCount < co.waitFrame)
+            if (Time.frameCount < co.waitFrame)
             {
                 return false;
             }
@@ -549,15 +546,11 @@ namespace UnityEngine
             return true;
         }
 
-        internal static void Step(bool endOfFrame)
+        internal static void Step()
         {
-            if (endOfFrame)
-            {
-                Coroutines.endOfFramePassed = true;
-            }
             foreach (Coroutine co in all.ToArray())
             {
-                if (!co.done && !co.owner.destroyed && Ready(co, endOfFrame))
+                if (!co.done && !co.owner.destroyed && Ready(co))
                 {
                     Advance(co);
                 }
@@ -590,11 +583,6 @@ namespace UnityEngine
         internal static void Cancel(MonoBehaviour target, string name)
         {
             all.RemoveAll(e => e.target == (object)target && (name == null || e.name == name));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string name)
-        {
-            return all.Exists(e => e.target == (object)target && e.name == name);
         }
 
         internal static void Step()

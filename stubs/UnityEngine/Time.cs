@@ -7,13 +7,7 @@ namespace UnityEngine
         public static float deltaTime = 1f / 30f;
         public static float realtimeSinceStartup;
         public static int frameCount;
-        static float scale = 1f;
-
-        public static float timeScale
-        {
-            get { return scale; }
-            set { scale = value; }
-        }
+        public static float timeScale = 1f;
 
         internal static void Reset()
         {
@@ -21,7 +15,7 @@ namespace UnityEngine
             deltaTime = 1f / 30f;
             realtimeSinceStartup = 0f;
             frameCount = 0;
-            scale = 1f;
+            timeScale = 1f;
         }
     }
 }

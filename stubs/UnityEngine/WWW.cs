@@ -23,10 +23,6 @@ namespace UnityEngine
         string responseText;
         string errorText;
 
-        public WWW(string url) : this(url, null)
-        {
-        }
-
         public WWW(string url, WWWForm form)
         {
             task = Send(MapUrl(url), form);
@@ -54,9 +50,7 @@ namespace UnityEngine
         {
             try
             {
-                HttpResponseMessage response = form == null
-                    ? await client.GetAsync(url).ConfigureAwait(false)
-                    : await client.PostAsync(url, new FormUrlEncodedContent(form.fields)).ConfigureAwait(false);
+                HttpResponseMessage response = await client.PostAsync(url, new FormUrlEncodedContent(form.fields)).ConfigureAwait(false);
                 responseText = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                 if (!response.IsSuccessStatusCode)
                 {
@@ -70,7 +64,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isDone { get { return task.IsCompleted; } }
         public string text { get { return responseText ?? ""; } }
         public string error { get { return task.IsCompleted ? errorText : null; } }
 
