@@ -100,6 +100,7 @@ public class BattleUITests : WorldTest
         UnitHeroTower barracks = bk.AddComponent<UnitHeroTower>();
         barracks.towerClass = _TowerClass.Barrack;
         barracks.baseStat.cost = 70;
+        barracks.icon = new Texture2D(1, 1) { name = "Barracks" };
         barracks.spawnTotalNumber = 1;
         UnitSpawnWave squad = new UnitSpawnWave();
         squad.unitLevelPrefab = new GameObject[] { soldier };
@@ -541,12 +542,12 @@ public class BattleUITests : WorldTest
         Tap(L.firstPad.transform.position);
         Assert.True(L.circle.menu.menuIsActive);
         Host.RunFrames(1);
-        CircularMenuButton bt = L.circle.cat.buttonList[1];
-        Assert.Equal(Color.yellow, bt.hilight);
-        // The menu's two presses on a button that needs confirming: select, then use.
-        L.circle.SelectOneButton(bt);
-        Assert.True(bt.isSelected && bt.canPress);
-        bt.Use();
+        Assert.Equal(Color.yellow, L.circle.cat.buttonList[1].hilight);
+        Assert.Equal("Barracks", L.circle.cat.buttonList[1].lastTexture.name);
+        // A button that needs confirming: the first press selects it, the second builds.
+        Assert.True(Host.PressButton("Barracks"));
+        Assert.True(L.circle.cat.buttonList[1].isSelected);
+        Assert.True(Host.PressButton("Barracks"));
         Assert.False(L.circle.menu.menuIsActive);
         Assert.Equal(230, GameControl.GetResourceVal(0));
         Seconds(1);

@@ -9,7 +9,7 @@ using static TestSupport;
 /// camera with TouchCamera, MouseOrbit and ShakeCamera around a "CamCenter" pivot, the NGUI camera,
 /// the radial menu, the dialog, discovery and movie managers and the HUD; touches come from the host.
 /// </summary>
-public class CameraAndScriptTests
+public class CameraAndScriptTests : WorldTest
 {
     GameObject cam;
     Transform pivot;
@@ -22,7 +22,6 @@ public class CameraAndScriptTests
 
     public CameraAndScriptTests()
     {
-        TestSupport.NewWorld();
         BigMapUI.lastSelectID = 0;
         TouchCamera.Swiping = false;
         SoundManager.sfxMuted = false;
@@ -32,6 +31,11 @@ public class CameraAndScriptTests
     }
 
     // ---- scene building ----
+
+    static T Add<T>(GameObject parent, string path) where T : Component
+    {
+        return TestSupport.Add<T>(parent, path);
+    }
 
     /// <summary>
     /// A cinematic camera prefab: DynamicMovieCamera, its ORNavigation, and one path (ORPath +
@@ -118,7 +122,7 @@ public class CameraAndScriptTests
         dlg.switchObjWithStory = new GameObject[] { bar };
         dlgGo.SetActive(true);
 
-        Add<ScreenSkillManager>(null, "ScreenSkills");
+        Add<ScreenSkillManager>(null, "ScreenSkills").enabled = false;     // only its counts are read here
 
         GameObject discGo = Hidden("Discovery");
         DiscoveryUI disc = discGo.AddComponent<DiscoveryUI>();
@@ -204,10 +208,11 @@ public class CameraAndScriptTests
         Near(10f, cam.transform.position.x);
         Assert.True(orbit.y <= orbit.yMaxLimit);
         SeesFromOrbit();
+        NoErrors();
     }
 
     [Fact]
-    public void Job34_PinchChangesOrbitDistance()
+    public void Job34_PinchZoomsAndTwistOrbits()
     {
         Battle();
         Near(60f, orbit.distance);
@@ -235,6 +240,24 @@ public class CameraAndScriptTests
         Assert.True(orbit.distance > near);
         Near(60f, orbit.distance);
         SeesFromOrbit();
+
+        // Two fingers turned: the camera orbits the pivot; once they lift, the twist is over and one finger pans again.
+        for (int i = 0; i <= 3; i++)
+        {
+            Host.SetTouches(new Vector2(540, 360), new Vector2(740, 360 + 20 * i));
+            Host.RunFrames(1);
+        }
+        Host.SetTouches();
+        Host.RunFrames(2);
+        Assert.True(orbit.x > 5f);
+        SeesFromOrbit();
+        for (int i = 0; i <= 3; i++)
+        {
+            Host.SetTouches(new Vector2(600 - 30 * i, 300));
+            Host.RunFrames(1);
+        }
+        Assert.True(Vector3.Distance(Vector3.zero, pivot.position) > 1f);
+        NoErrors();
     }
 
     [Fact]
@@ -283,6 +306,7 @@ public class CameraAndScriptTests
         Assert.True(overlay.enabled);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal("pauseEmpty", speedBackground.spriteName);
+        NoErrors();
     }
 
     [Fact]
@@ -322,6 +346,7 @@ public class CameraAndScriptTests
         Assert.False(movies.processing);
         Assert.True(uiCam.enabled);
         Assert.Equal(home, cam.transform.position);
+        NoErrors();
     }
 
     [Fact]
@@ -341,9 +366,9 @@ public class CameraAndScriptTests
         Assert.Same(icon, r.material.mainTexture);
         Assert.Equal(Vector3.zero, bob.transform.localScale);
 
-        Host.RunFrames(6);
-        Assert.NotEqual(Vector3.zero, bob.transform.localScale);
-        Host.RunFrames(10);
+        Host.RunFrames(7);
+        Assert.True(bob.transform.localScale.x > 0.6f);     // the elastic ease overshoots
+        Host.RunFrames(9);
         Near(0.6f, bob.transform.localScale.x, 0.001f);
         Host.RunFrames(40);
         Near(0.6f, bob.transform.localScale.y, 0.001f);
@@ -351,6 +376,7 @@ public class CameraAndScriptTests
         Host.RunFrames(15);
         Assert.False(bob.gameObject.activeSelf);
         Assert.Equal(Vector3.zero, bob.transform.localScale);
+        NoErrors();
     }
 
     // ---- job 35: small scripts ----
@@ -369,6 +395,7 @@ public class CameraAndScriptTests
         Host.RunFrames(1);
         Assert.Equal(3f, anim["wave"].speed);
         Assert.Equal(1f, anim["idle"].speed);
+        NoErrors();
     }
 
     [Fact]
@@ -389,6 +416,7 @@ public class CameraAndScriptTests
         first.firstPlay = true;
         loud.SetActive(true);
         Assert.Equal(2, AudioManager.played.Count);
+        NoErrors();
     }
 
     [Fact]
@@ -402,6 +430,7 @@ public class CameraAndScriptTests
         Assert.Empty(SoundManager.playedSFX);
         Host.RunFrames(2);
         Assert.Equal(new List<string> { "horn" }, SoundManager.playedSFX);
+        NoErrors();
     }
 
     [Fact]
@@ -420,6 +449,7 @@ public class CameraAndScriptTests
         Near(Time.time * 0.25f, r.materials[1].mainTextureOffset.y, 0.0001f);
         Near(0.5f, r.materials[1].mainTextureOffset.x);
         Assert.Equal(0f, r.materials[0].mainTextureOffset.x);
+        NoErrors();
     }
 
     [Fact]
@@ -436,6 +466,7 @@ public class CameraAndScriptTests
         Assert.Equal(4, GameObject.FindGameObjectsWithTag("Respawn").Length);
         // Only the original spawns: the clones lost the script.
         Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(FS_AddSome)));
+        NoErrors();
     }
 
     [Fact]
@@ -454,6 +485,7 @@ public class CameraAndScriptTests
         Assert.False(leaf.activeInHierarchy);
         Utility.SetActive(root, true);
         Assert.True(leaf.activeInHierarchy);
+        NoErrors();
     }
 
     class HoldRecorder : MonoBehaviour
@@ -482,6 +514,7 @@ public class CameraAndScriptTests
         arrow.gameObject.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
         Host.RunFrames(3);
         Assert.Equal(3, receiver.held.Count);
+        NoErrors();
     }
 
     [Fact]
@@ -502,5 +535,6 @@ public class CameraAndScriptTests
         Assert.True(spark.activeSelf);
         Host.RunFrames(4);
         Assert.False(spark.activeSelf);
+        NoErrors();
     }
 }

@@ -99,7 +99,9 @@ public class CloudTests
 
         CreateUser("alice", "secret", "Alice", "Smith");
         Assert.Contains(Host.Drawn, d => d.StartsWith("User created\n- Id: ") && d.Contains("- Username: alice") && d.Contains("[CUSTOM] FirstName: Alice"));
-        Logout();
+        Press("Login User");
+        Assert.True(Shows("Alice Smith"));
+        Press("Logout");
         Assert.False(CBManager.instance.isAuthenticated);
 
         Press("Login User");

@@ -335,6 +335,25 @@ public class CombatTests : WorldTest
     }
 
     [Fact]
+    public void Job28_RangedHeroShootsCreepFromWhereItStands()
+    {
+        GameObject prefab = HeroPrefab(true, 100, 30);
+        UnitHeroAttack bow = prefab.GetComponent<UnitHeroAttack>();
+        bow.attackMethod = _AttackMethod.Projectile;
+        bow.shootObject = Prefab("Bolt");
+        bow.shootObject.AddComponent<ShootObject>();
+        UnitHero hero = SpawnHero(prefab, Vector3.zero);
+        UnitCreep creep = Creep(new Vector3(4, 0, 0), 100);
+
+        Seconds(1.15f);
+        Assert.Equal(70f, creep.HPAttribute.HP);    // the first bolt reached it
+        Assert.Equal(Vector3.zero, hero.thisT.position);
+        Seconds(2);
+        Assert.False(creep.gameObject.activeSelf);
+        NoErrors();
+    }
+
+    [Fact]
     public void Job28_SupportHeroBuffsAllyInRange()
     {
         GameObject support = HeroPrefab(false, 100, 0);
@@ -437,6 +456,11 @@ public class CombatTests : WorldTest
         smash.atkEffectPos = new Transform[0];
         smash.atkSfx = new AudioClip[0];
         smash.atkSfxTime = new float[0];
+        smash.hitBack.chance = 1;
+        smash.hitBack.duration = 0.5f;
+        smash.dotEffect.damage = 5;
+        smash.dotEffect.duration = 1;
+        smash.dotEffect.interval = 0.5f;
         UnitCreep creep = Creep(new Vector3(1.5f, 0, 0), 500, 1, true, go =>
         {
             UnitSpecialAttack sp = go.AddComponent<UnitSpecialAttack>();
@@ -444,13 +468,16 @@ public class CombatTests : WorldTest
             sp.ATKs = new SpecialAttackItem[] { smash };
         });
 
-        Seconds(0.8f);
+        Seconds(0.5f);
+        Assert.True(hero.InUnNormalState());        // knocked back, away from the creep
+        Assert.True(hero.thisT.position.x < -0.2f);
+        Seconds(0.3f);
         Assert.True(creep.unitCreepAttack.specialAttacking);
         Assert.True(creep.GetComponent<Animation>().IsPlaying("smash"));
         Assert.Equal(160f, hero.HPAttribute.HP);    // the special hit, not the 1-damage blow
         Assert.Same(creep, hero.lastUnitAttackMe);
         Seconds(0.3f);
-        Assert.Equal(160f, hero.HPAttribute.HP);
+        Assert.Equal(155f, hero.HPAttribute.HP);    // a tick of the DOT, no 1-damage blow
         NoErrors();
     }
 
@@ -475,6 +502,7 @@ public class CombatTests : WorldTest
 
         GameObject prefab = HeroPrefab(true, 100, 10);
         prefab.AddComponent<UnitBar>().barPrefab = barPrefab;
+        prefab.GetComponent<UnitHero>().hitEffect = Prefab("HitFx");
         UnitHeroSkill passive = prefab.AddComponent<UnitHeroSkill>();
         passive.heroDataKey = "hero0";
         passive.skills = new SkillItem[] { new SkillItem(), new SkillItem(), new SkillItem(), new SkillItem() };
@@ -493,6 +521,7 @@ public class CombatTests : WorldTest
         Assert.Equal(90f, hero.HPAttribute.HP);
         Assert.True(heroBar.barObj.activeSelf);
         Assert.Equal(0.9f, heroBar.bar.fill, 3);
+        Assert.NotNull(hero.transform.Find("HitFx(Clone)"));   // the hit reaction
         // The hero's passive lowers its attacker's damage and says so over the creep.
         HUDText creepHud = null;
         foreach (UIFollowTarget f in UnityEngine.Object.FindObjectsOfType(typeof(UIFollowTarget)))

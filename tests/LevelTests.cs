@@ -163,6 +163,8 @@ public class LevelTests : WorldTest
         arrow.baseStat = Stat(50, 5, 4);
         arrow.upgradeStat.Add(Stat(40, 8, 4));
         arrow.upgradeStat.Add(Stat(60, 12, 4));
+        arrow.icon = new Texture2D(1, 1) { name = "Arrow" };
+        arrow.iconBW = new Texture2D(1, 1) { name = "ArrowGrey" };
         Wake<BuildManager>("BuildManager", b => b.towers = new UnitTower[] { barracks, arrow });
 
         L.pads = new GameObject[] { At("Pad0", new Vector3(-4, 0, 0)), At("Pad1", new Vector3(4, 0, 0)) };
@@ -258,7 +260,7 @@ public class LevelTests : WorldTest
                 s.waves[i] = new Wave();
                 s.waves[i].creeps = new GameObject[] { creep };
                 s.waves[i].path = path;
-                s.waves[i].timeToNextWave = 0;
+                s.waves[i].timeToNextWave = 20;
             }
         });
 
@@ -483,6 +485,7 @@ public class LevelTests : WorldTest
         Until(() => GameMainUI2.escapeNo == 2, 5);
         Assert.Equal(18, GameControl.GetPlayerLife());
         Assert.True(SpawnManager.spawnManager.CurrentWaveCleared());
+        Until(() => SpawnManager.spawnManager.currentWave == 3, 20);   // the next wave comes on its own, 20 s after
         NoErrors();
     }
 
@@ -544,11 +547,11 @@ public class LevelTests : WorldTest
         Assert.Contains("50", Host.Drawn);     // the costs under the build buttons
         Assert.Contains("70", Host.Drawn);
 
-        // The first button drawn is the arrow tower: selecting it shows its range, using it builds.
-        Assert.True(Host.PressButton("Button"));
+        // The arrow tower's button: selecting it shows its range, using it builds.
+        Assert.True(Host.PressButton("Arrow"));
         Assert.True(L.rangeRing.activeSelf);
         Assert.Equal(pad, L.rangeRing.transform.position);
-        Assert.True(Host.PressButton("Button"));
+        Assert.True(Host.PressButton("Arrow"));
         List<UnitTower> built = Active<UnitTower>();
         Assert.Single(built);
         Assert.True(built[0].IsBuilt());
@@ -558,10 +561,10 @@ public class LevelTests : WorldTest
         Assert.False(CircularMenu._instance.menuIsActive);
         Assert.False(L.rangeRing.activeSelf);
 
-        // Too little gold: the button cannot be used, and a build call says why.
+        // Too little gold: the button turns grey and cannot be used; the build it sends, made anyway, says why.
         GameControl.GainResource(-220);
         Tap(L.pads[1].transform.position);
-        Confirm("Button");
+        Confirm("ArrowGrey");
         Assert.Single(Active<UnitTower>());
         L.circle.gameObject.SendMessage("BuildTower", 1);
         Host.RunFrames(1);

@@ -217,6 +217,11 @@ public class SaveDataTests
         LoadSave();
         AchievementManager am = Achievements();
         AddProgress(am, 3, 4);
+        AddProgress(am, 0, 1);
+        am.gameObject.SendMessage("GotReward", "Achievement 1");
+        // The screen's scene reads the table file afresh.
+        UnityEngine.Object.DestroyImmediate(am.gameObject);
+        am = Achievements();
 
         GameObject holder = new GameObject("Prefabs");
         holder.SetActive(false);
@@ -251,6 +256,10 @@ public class SaveDataTests
             Assert.Equal("Achievement " + (key + 1), a.nameLabel.text);
             Assert.Equal(item.currentProgress + "/" + item.maxProgress, a.progressLabel.text);
             Assert.Equal(item.rewardicon, a.rewardSprite.spriteName);
+            Assert.Equal(item.description, a.descriptionLabel.text);
+            // Achievement 1 is earned and claimed, the others locked.
+            Assert.Equal(key != 0, a.lockSprite.enabled);
+            Assert.Equal(key == 0, a.claimedSprite.enabled);
             // The labels are the clone's own, not the prefab's.
             Assert.Same(clone, a.nameLabel.transform.parent);
         }

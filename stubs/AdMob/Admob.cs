@@ -1,4 +1,4 @@
-// Stand-in for the AdMob plug-in's Admob class: serves no ad and raises no callback; keeps whether a banner shows.
+// Stand-in for the ad plug-in's Admob class: serves no ad and raises no callback; keeps whether a banner shows.
 namespace admob
 {
     public class Admob
