@@ -572,6 +572,16 @@ public class LevelTests : WorldTest
         Assert.Contains("Insufficient resource", Host.Drawn);
         Assert.Single(Active<UnitTower>());
         Assert.Equal(30, GameControl.GetResourceVal(0));
+
+        // A tower class the level locks shows the lock and cannot be pressed, gold or not.
+        GameControl.GainResource(220);
+        LevelConfiger._instance.ArrowLock[0] = 1;
+        L.circle.lockedTex = new Texture2D(1, 1);
+        L.circle.lockedTex.name = "Locked";
+        Tap(L.pads[1].transform.position);
+        Confirm("Locked");
+        Assert.Single(Active<UnitTower>());
+        Assert.Equal(250, GameControl.GetResourceVal(0));
         NoErrors();
     }
 

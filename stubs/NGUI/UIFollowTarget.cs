@@ -11,8 +11,10 @@ public class UIFollowTarget : MonoBehaviour
     /// <summary>The camera that sees the target; Camera.main when not set.</summary>
     public Camera gameCamera;
 
+    /// <summary>Shows or hides the UI object that follows the target.</summary>
     public void SetVisible(bool visible)
     {
+        gameObject.SetActive(visible);
     }
 
     /// <summary>Places itself, in pixels from the screen centre, over target.position + showOffset.</summary>
