@@ -166,6 +166,7 @@ public class CloudTests
     public void Job39_AchievementGainsProgress()
     {
         DemoScene();
+        Press("Achievements");      // signed out: nothing is loaded, so nothing empty is kept
         CreateUser("alice", "pw", "Alice", "Smith");
         Press("Achievements");
         Assert.True(Shows("1 - First Blood: 0/0\n2 - Builder: 0/0\n3 - Hero: 0/0"));

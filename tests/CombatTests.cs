@@ -187,7 +187,7 @@ public class CombatTests : WorldTest
     [Fact]
     public void Job24_BarracksSoldiersRallyFightACreepThatFightsBackAndUpgrade()
     {
-        LoadSave();
+        LoadSave().technic["bingying"].level = 1;     // +10% soldier HP
         Wake<TechnicManager>("Technic", t => { });
         GameObject soldier = HeroPrefab(false, 60, 10);
         GameObject veteran = HeroPrefab(false, 90, 15);
@@ -217,13 +217,13 @@ public class CombatTests : WorldTest
         Seconds(8);
         Assert.False(creep.gameObject.activeSelf);
         Assert.Equal(1, GameMainUI2.killNo);
-        Assert.Contains(squad, s => s.unit.HPAttribute.HP < 60);   // the creep fought back
+        Assert.Contains(squad, s => s.unit.HPAttribute.HP < 66);   // the creep fought back
 
         List<UnitHeroAttack> recruits = new List<UnitHeroAttack>(squad);
         Assert.True(barracks.Upgrade());
         Assert.Equal(65, GameControl.GetResourceVal(0));    // 100 + 15 reward - 50
         Assert.Equal(2, barracks.spawnList.Count);
-        Assert.All(barracks.spawnList, s => Assert.Equal(90f, s.unit.HPAttribute.fullHP));
+        Assert.All(barracks.spawnList, s => Assert.Equal(99f, s.unit.HPAttribute.fullHP, 3));
         Assert.All(recruits, s => Assert.False(s.gameObject.activeSelf));
         NoErrors();
     }
@@ -317,6 +317,17 @@ public class CombatTests : WorldTest
         Seconds(2);
         Assert.False(hero.ForceMoving);
         Assert.True(Flat(hero.thisT.position, dest) < 1f);
+
+        // Ordered onto a far creep, the hero marches to melee reach short of it, under the arrow.
+        Obj("UICamera", Vector3.zero).AddComponent<Camera>().gameObject.AddComponent<UICamera>();
+        UnitCreep creep = Creep(new Vector3(-5, 0, 2), 100);
+        Tap(hero.thisT.position);
+        Vector3 march = creep.thisT.position + (hero.thisT.position - creep.thisT.position).normalized * 2;
+        Tap(creep.thisT.position);
+        Assert.True(hero.ForceMoving);
+        Vector3 seen = Camera.main.WorldToScreenPoint(march);
+        seen = new Vector3(seen.x - Screen.width / 2f, seen.y - Screen.height / 2f, 0);
+        Assert.True(Vector3.Distance(seen, ui.globalArrow.transform.localPosition) < 5, ui.globalArrow.transform.localPosition.ToString());
         NoErrors();
     }
 

@@ -428,13 +428,27 @@ public class FrontEndTests
         Assert.False(Shown(d.BossBt, "New"));
         Assert.Equal(2, (int)Reload().lastLevel);
 
+        d.SelectMode(d.BossBt);
+        Assert.True(d.BossInfo.activeSelf);
         d.SelectMode(d.transform.Find("Modes/StoryBt2").gameObject);
         Assert.Equal(1.25f, LevelDetailUI.LevelHardFactor);
         Assert.Equal("story2\n\nhard", d.info.text);
         Assert.True(d.selectArrows[1].activeSelf);
-        d.SelectMode(d.BossBt);
+        d.StartFight();
+        Fade();
+        Assert.Equal("Level2", Application.loadedLevelName);
+        Assert.Equal(1.25f, LevelDetailUI.LevelHardFactor);
+
+        // Back on the screen, a story fight with no mode pressed runs at 1.0 again.
+        d = BuildDetail();
+        Host.RunFrames(2);
+        d.StartFight();
         Assert.Equal(1f, LevelDetailUI.LevelHardFactor);
-        Assert.True(d.BossInfo.activeSelf);
+        Fade();
+
+        d = BuildDetail();
+        Host.RunFrames(2);
+        d.SelectMode(d.BossBt);
         d.StartFight();
         Fade();
         Assert.Equal("Level2_Boss", Application.loadedLevelName);

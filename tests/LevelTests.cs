@@ -486,6 +486,11 @@ public class LevelTests : WorldTest
         Assert.Equal(18, GameControl.GetPlayerLife());
         Assert.True(SpawnManager.spawnManager.CurrentWaveCleared());
         Until(() => SpawnManager.spawnManager.currentWave == 3, 20);   // the next wave comes on its own, 20 s after
+
+        // With every wave out, a call starts nothing and pays nothing.
+        int gold = GameControl.GetResourceVal(0);
+        CallWave(L);
+        Assert.Equal(gold, GameControl.GetResourceVal(0));
         NoErrors();
     }
 

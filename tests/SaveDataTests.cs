@@ -180,6 +180,11 @@ public class SaveDataTests
             am.gameObject.SendMessage("GotReward", items[id].name);
         }
         AddProgress(am, 7, 2);
+        // By name and set progress save as by id: earned items unlocked, progress kept.
+        Internal(am, "AddProgressToAchievementByName", "Achievement 6", 50);
+        Internal(am, "AddProgressToAchievementByName", "Achievement 9", 4);
+        am.SetProgressToAchievementByID(6, 100);
+        am.SetProgressToAchievementByID(9, 7);
         Assert.Equal(10, (int)pd.gems);
         Assert.Equal(5, (int)pd.remainSkillPoint);
         Assert.Equal(5, (int)pd.skillItem["trap"]);
@@ -201,6 +206,10 @@ public class SaveDataTests
         Assert.Equal(2, items[7].currentProgress);
         Assert.True(items[7].locked);
         Assert.False(items[7].gotReward);
+        Assert.False(items[5].locked);
+        Assert.False(items[6].locked);
+        Assert.Equal(4, items[8].currentProgress);
+        Assert.Equal(7, items[9].currentProgress);
 
         // Reset rewrites the table file from the template; the next manager reads it fresh.
         Internal(am, "ResetAchievement");

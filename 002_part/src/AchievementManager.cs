@@ -173,10 +173,10 @@ public class AchievementManager : MonoBehaviour
         if (currentItem.AddProgress(progressAmount))
         {
             Debug.LogWarning("achievement earned");
-            SaveAchievement(currentItem, achievementID);
+            SaveAchievement(currentItem, achievementID, "false");
             UpdateTotalReward();
         }
-        else if (!currentItem.locked)
+        else if (currentItem.locked)
         {
             Debug.LogWarning("achievement UPDATED");
             SaveAchievement(currentItem, achievementID);
@@ -235,6 +235,10 @@ public class AchievementManager : MonoBehaviour
         if (currentItem.SetProgress(newProgress))
         {
             Debug.LogWarning("achievement earned");
+            SaveAchievement(currentItem, achievementID, "false");
+        }
+        else if (currentItem.locked)
+        {
             SaveAchievement(currentItem, achievementID);
         }
     }

@@ -454,7 +454,7 @@ public class DemoGUI : MonoBehaviour
                 textLog = string.Empty;
                 // Achievements are fetched once and then kept; later visits reuse the cached array
                 // until logout clears it.
-                if (achievements == null)
+                if (CBManager.instance.isAuthenticated && achievements == null)
                 {
                     busy = true;
                     CBManager.instance.LoadAchievements();

@@ -199,6 +199,7 @@ public class LevelDetailUI : MonoBehaviour
 
     public void StartFight()
     {
+        LevelHardFactor = selectMode == 1 ? 1.25f : 1.0f;
             SoundManager.PlayCappedSFX(audioClick, audioClick.name);
 
         if (selectMode == 0 || selectMode == 1)

@@ -91,9 +91,8 @@ public class SpawnButton : MonoBehaviour {
 			
 			// Forces the spawn now, ignoring the spawn interval.
 			SpawnManager.spawnManager.isClearForSpawning=true;
-			SpawnManager.Spawn();
 			
-			if(SpawnManager.spawnManager.currentWave>1 && GameControl.gameMode==_GameMode.Standard) 
+			if(SpawnManager.Spawn() && SpawnManager.spawnManager.currentWave>1 && GameControl.gameMode==_GameMode.Standard) 
 			{
 				// The integer Random.Range excludes its upper bound, so the bonus is 5 to 10.
 				int quantity = Random.Range(5, 11);

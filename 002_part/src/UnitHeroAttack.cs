@@ -1047,7 +1047,7 @@ public class UnitHeroAttack : MonoBehaviour {
 				}
 				
 				moveTarget.transform.position = tempForcePos;
-				GameMainUI2._instance.ShowArrow(pos);
+				GameMainUI2._instance.ShowArrow(tempForcePos);
 				moveTarget.gameObject.layer=LayerManager.LayerHeroMoveTarget();
 				target=moveTarget;
 				

@@ -481,6 +481,7 @@ public class UnitHeroTower : UnitTower {
 			UnitHeroAttack unitAttack=unitObj.GetComponent<UnitHeroAttack>();
 			unitAttack.towerSpawnMe=this;
 			spawnList.Add(unitAttack);
+			unitAttack.unit.SetFullHPTempByPercent(TechnicManager._instance.AddWarriorHPPercent(this));
 		}
 		upgrading=false;
 		spawnWaveFinished=false;
