@@ -512,6 +512,12 @@ public class BattleUITests : WorldTest
         Assert.Equal(1, SpawnManager.spawnManager.currentWave);
         Assert.All(L.cards, c => Assert.False(c.gameObject.activeSelf));
         Assert.True(Locked(3));
+
+        // A dialog id past the table types nothing and closes.
+        Seconds(1);
+        L.dialog.PlayDialogByID(9);
+        Host.RunFrames(2);
+        Assert.False(L.panel.activeSelf);
         NoErrors();
     }
 
@@ -645,6 +651,11 @@ public class BattleUITests : WorldTest
         Assert.True(L.tc.enabled);
         Swipe();
         Assert.True(Vector3.Distance(before, L.center.transform.position) > 1f);
+
+        // Shown again, it turns the camera off again until it is closed.
+        bossGuide.SetActive(true);
+        Host.RunFrames(1);
+        Assert.False(L.tc.enabled);
         NoErrors();
     }
 }

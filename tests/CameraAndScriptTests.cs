@@ -241,6 +241,18 @@ public class CameraAndScriptTests : WorldTest
         Near(60f, orbit.distance);
         SeesFromOrbit();
 
+        // Paused (time scale 0), a pinch leaves the camera where it is.
+        Time.timeScale = 0;
+        for (int i = 0; i <= 3; i++)
+        {
+            Host.SetTouches(new Vector2(540 - 20 * i, 360), new Vector2(740 + 20 * i, 360));
+            Host.RunFrames(1);
+        }
+        Host.SetTouches();
+        Host.RunFrames(1);
+        Time.timeScale = 1;
+        Near(60f, orbit.distance);
+
         // Two fingers turned: the camera orbits the pivot; once they lift, the twist is over and one finger pans again.
         for (int i = 0; i <= 3; i++)
         {

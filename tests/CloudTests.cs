@@ -77,6 +77,12 @@ public class CloudTests
         Host.RunFrames(20);
         Assert.Equal(1, PlayerPrefs.GetInt("_DAU_Created_"));
         Assert.Equal("Phonedev-42", CBManager.instance.loggedUser.username);
+        // The account's password is its own, not one shared by every device.
+        string said = null;
+        CBManager.instance.OnLogin += (u, e) => said = e;
+        CBManager.instance.Login<CBUser>("Phonedev-42", "123");
+        Host.RunFrames(2);
+        Assert.Equal("Invalid username or password", said);
 
         // The next launch reads the flag from the same data folder and registers nothing.
         Host.Reset(dir);

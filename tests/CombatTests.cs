@@ -225,6 +225,11 @@ public class CombatTests : WorldTest
         Assert.Equal(2, barracks.spawnList.Count);
         Assert.All(barracks.spawnList, s => Assert.Equal(99f, s.unit.HPAttribute.fullHP, 3));
         Assert.All(recruits, s => Assert.False(s.gameObject.activeSelf));
+
+        // Sold and built again from the pool, it keeps the technic's spawn time (2 s less 1 s).
+        go.SetActive(false);
+        go.SetActive(true);
+        Assert.Equal(1f, barracks.waves[0].spawnUnitInterval);
         NoErrors();
     }
 
@@ -334,10 +339,21 @@ public class CombatTests : WorldTest
     [Fact]
     public void Job28_MeleeHeroFindsChasesAndKillsCreep()
     {
-        UnitHero hero = SpawnHero(HeroPrefab(true, 100, 25), Vector3.zero);
+        GameObject prefab = HeroPrefab(true, 100, 10);
+        prefab.GetComponent<UnitHeroAttack>().animationAttacks = new[] { Clip("swing0", 0.3f), Clip("swing1", 0.3f) };
+        prefab.GetComponent<UnitHero>().animationBody = prefab;
+        UnitHero hero = SpawnHero(prefab, Vector3.zero);
         UnitCreep creep = Creep(new Vector3(4, 0, 0), 100);
 
-        Seconds(4);
+        HashSet<string> swung = new HashSet<string>();
+        for (int f = 0; f < 210; f++)
+        {
+            Host.RunFrames(1);
+            foreach (string clip in new[] { "swing0", "swing1" })
+                if (hero.GetComponent<Animation>().IsPlaying(clip))
+                    swung.Add(clip);
+        }
+        Assert.Equal(2, swung.Count);                   // either attack clip, the last one too
         Assert.True(hero.thisT.position.x > 1.5f);     // it walked up to the creep
         Assert.False(creep.gameObject.activeSelf);
         Assert.Equal(1, GameMainUI2.killNo);
@@ -349,6 +365,7 @@ public class CombatTests : WorldTest
     public void Job28_RangedHeroShootsCreepFromWhereItStands()
     {
         GameObject prefab = HeroPrefab(true, 100, 30);
+        prefab.GetComponent<UnitHero>().moveSpeed = 0.15f;
         UnitHeroAttack bow = prefab.GetComponent<UnitHeroAttack>();
         bow.attackMethod = _AttackMethod.Projectile;
         bow.shootObject = Prefab("Bolt");
@@ -359,7 +376,23 @@ public class CombatTests : WorldTest
         Seconds(1.15f);
         Assert.Equal(70f, creep.HPAttribute.HP);    // the first bolt reached it
         Assert.Equal(Vector3.zero, hero.thisT.position);
+
+        // A bolt that lands on a creep the hero no longer aims at stuns that creep.
+        UnitCreep other = Creep(new Vector3(0, 0, -20), 100);
+        hero.unitHeroAttack.stun = 1;
+        hero.unitHeroAttack.HitTarget(other.thisT.position, other);
+        hero.unitHeroAttack.stun = 0;
+        Assert.True(other.IsStunned());
+        Assert.False(creep.IsStunned());
+
+        // Backed off past its range, the creep is walked up to before the next bolt.
+        creep.thisT.position = new Vector3(6, 0, 0);
+        Seconds(0.6f);
+        float hp = creep.HPAttribute.HP;
         Seconds(2);
+        Assert.Equal(hp, creep.HPAttribute.HP);
+        Assert.True(hero.thisT.position.x > 0.2f);
+        Seconds(6);
         Assert.False(creep.gameObject.activeSelf);
         NoErrors();
     }
@@ -439,6 +472,37 @@ public class CombatTests : WorldTest
         NoErrors();
     }
 
+    [Fact]
+    public void Job29_OverlappingShieldsWearOffAndTheRareKillIsRare()
+    {
+        PlayerData pd = LoadSave();
+        pd.hero["hero0"][0] = 1;
+        pd.hero["hero0"][1] = 1;    // a 3% instant kill
+        Notices();
+        GameObject prefab = HeroPrefab(true, 100, 0);
+        UnitHeroSkill skills = prefab.AddComponent<UnitHeroSkill>();
+        skills.heroDataKey = "hero0";
+        skills.attachObjs = new GameObject[] { Obj("shieldUp", Vector3.zero, prefab) };
+        skills.attachObjs[0].AddComponent<Renderer>();
+        SkillItem shield = new SkillItem();
+        shield.name = "Shield";
+        shield.SkillFunc = "ShieldUp";
+        shield.heroAnim = Clip("shield", 0.5f);
+        shield.cooldown = 2;
+        SkillItem kill = new SkillItem();
+        kill.name = "Kill";
+        kill.SkillFunc = "Kill3Meter";
+        kill.heroAnim = Clip("kill", 1);
+        skills.skills = new SkillItem[] { shield, kill };
+        UnitHero hero = SpawnHero(prefab, Vector3.zero);
+        UnitCreep creep = Creep(new Vector3(1.5f, 0, 0), 200);
+        // A shield every 2.5 s, each for 5 s: at 9 s two are up, the first having taken back only its own.
+        Seconds(9);
+        Assert.Equal(2, hero.armorType);
+        Assert.True(creep.gameObject.activeSelf);   // no kill at 3% a try
+        NoErrors();
+    }
+
     /// <summary>The notice list and the message table the skills print from.</summary>
     static UILabel Notices()
     {
@@ -456,17 +520,9 @@ public class CombatTests : WorldTest
     public void Job31_CreepSpecialAttackRuns()
     {
         UnitHero hero = SpawnHero(HeroPrefab(true, 200, 0), Vector3.zero);
-        SpecialAttackItem smash = new SpecialAttackItem();
-        smash.atkName = "Smash";
-        smash.chance = 1;
+        SpecialAttackItem smash = Special("smash");
         smash.damage = 40;
-        smash.atkClip = Clip("smash", 1);
         smash.attackTimeOffsets = new float[] { 0.3f };
-        smash.generateBloodFx = false;
-        smash.atkEffects = new GameObject[0];
-        smash.atkEffectPos = new Transform[0];
-        smash.atkSfx = new AudioClip[0];
-        smash.atkSfxTime = new float[0];
         smash.hitBack.chance = 1;
         smash.hitBack.duration = 0.5f;
         smash.dotEffect.damage = 5;
@@ -489,6 +545,48 @@ public class CombatTests : WorldTest
         Assert.Same(creep, hero.lastUnitAttackMe);
         Seconds(0.3f);
         Assert.Equal(155f, hero.HPAttribute.HP);    // a tick of the DOT, no 1-damage blow
+        NoErrors();
+    }
+
+    /// <summary>A creep's special attack as the inspector leaves it: sure to be picked, no effects or sounds.</summary>
+    static SpecialAttackItem Special(string clip)
+    {
+        SpecialAttackItem item = new SpecialAttackItem();
+        item.chance = 1;
+        item.atkClip = Clip(clip, 1);
+        item.attackTimeOffsets = new float[0];
+        item.generateBloodFx = false;
+        item.atkEffects = new GameObject[0];
+        item.atkEffectPos = new Transform[0];
+        item.atkSfx = new AudioClip[2];
+        item.atkSfxTime = new float[0];
+        return item;
+    }
+
+    [Fact]
+    public void Job31_TwoHandedCatchCancelledPutsBackWhoItHeld()
+    {
+        UnitHero near = SpawnHero(HeroPrefab(true, 200, 0), new Vector3(1.2f, 0, 0));
+        UnitHero held = SpawnHero(HeroPrefab(false, 200, 0), new Vector3(1.6f, 0, 0.4f));
+        held.ApplyCatch(10, Creep(new Vector3(0, 0, -20), 100));    // in another creep's hand
+        SpecialAttackItem grab = Special("grab");
+        grab.catchFX.useCatch = true;
+        grab.catchFX.catchTime = 0.2f;
+        grab.catchFX.dropTime = 1;
+        grab.catchFX.catchRadius = 1;
+        grab.movieCameraChance = 0;
+        Wake<DynamicMovieCameraManager>("MovieCameras", m => { });
+        Creep(Vector3.zero, 500, 1, true, go =>
+        {
+            grab.catchFX.hands = new[] { Obj("Hand0", new Vector3(0, 2, 0), go).transform, Obj("Hand1", new Vector3(0, 2, 1), go).transform };
+            UnitSpecialAttack sp = go.AddComponent<UnitSpecialAttack>();
+            sp.catk = go.GetComponent<UnitCreepAttack>();
+            sp.ATKs = new SpecialAttackItem[] { grab };
+        });
+
+        Seconds(1);
+        Assert.Null(near.thisT.parent);
+        Assert.Equal(new Vector3(1.2f, 0, 0), near.thisT.position);
         NoErrors();
     }
 

@@ -596,6 +596,9 @@ public class FrontEndTests
         PlayerData saved = Reload();
         Assert.Equal(31, (int)saved.gems);
         Assert.Equal(1, (int)saved.unlockedHero[2]);
+        Click(h, "SetSelectedHero");
+        Click(h, "SetCurrentHero", "Item0");
+        Assert.Equal(15f, h.activeherofocus.transform.localPosition.x);    // the glow stays on the chosen hero
 
         Click(h, "SetCurrentHero", "Item3");
         Click(h, "SetSelectedHero");

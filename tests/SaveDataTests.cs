@@ -66,7 +66,7 @@ public class SaveDataTests
         PlayerData pd = LoadSave();
         string file = Path.Combine(dir, "save.dat");
         Assert.True(File.Exists(file));
-        Assert.Contains("PlayerUserData", SavedText(file));
+        Assert.DoesNotContain("PlayerUserData", SavedText(file));   // written encrypted, as every save
         Assert.Equal(0, (int)pd.gems);
         Assert.Equal(1, (int)pd.currentLevel);
         Assert.Equal(-1, (int)pd.selectedHero);
@@ -182,6 +182,7 @@ public class SaveDataTests
         AddProgress(am, 7, 2);
         // By name and set progress save as by id: earned items unlocked, progress kept.
         Internal(am, "AddProgressToAchievementByName", "Achievement 6", 50);
+        Assert.Equal(6, am.CurrentRewardPoints);    // the earned ones of 10
         Internal(am, "AddProgressToAchievementByName", "Achievement 9", 4);
         am.SetProgressToAchievementByID(6, 100);
         am.SetProgressToAchievementByID(9, 7);

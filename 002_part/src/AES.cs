@@ -28,7 +28,7 @@ public class AES
 
 	/// <summary>
 	/// Text that is not such ciphertext (plain text holds whitespace, is not base64 or does not
-	/// decrypt) is returned unchanged, so a plain first-run file reads as it is.
+	/// decrypt) is returned unchanged, so a plain save that an earlier first run wrote still reads.
 	/// </summary>
 	public string Decrypt(string cipher)
 	{

@@ -271,8 +271,8 @@ public class AchievementManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Counts items whose locked flag is set as current points and every item as the maximum; the
-    /// reward amounts are ignored.
+    /// Counts unlocked (earned) items as current points and every item as the maximum; the reward
+    /// amounts are ignored.
     /// </summary>
     private void UpdateTotalReward()
     {
@@ -280,7 +280,7 @@ public class AchievementManager : MonoBehaviour
         _maxRewardPoints = 0;
         foreach (KeyValuePair<int, AchievementItem> a in ACHIEVEMENTS_MAIN)
         {
-            if (a.Value.locked)
+            if (!a.Value.locked)
             {
                 _curRewardPoints++;
             }

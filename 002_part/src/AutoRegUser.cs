@@ -11,11 +11,11 @@ public class AutoRegUser : MonoBehaviour
 		// Registration runs when the flag is absent or stored as 0; any other value skips it.
 		if (!PlayerPrefs.HasKey ("_DAU_Created_")) {
 			CBManager.instance.OnCreateUser += OnCreateUser;
-			CBManager.instance.CreateUser (SystemInfo.deviceModel + SystemInfo.deviceUniqueIdentifier, "123", "123");
+			CBManager.instance.CreateUser (SystemInfo.deviceModel + SystemInfo.deviceUniqueIdentifier, System.Guid.NewGuid ().ToString ("N"), "123");
 		} else {
 			if (PlayerPrefs.GetInt ("_DAU_Created_") == 0) {
 				CBManager.instance.OnCreateUser += OnCreateUser;
-				CBManager.instance.CreateUser (SystemInfo.deviceModel + SystemInfo.deviceUniqueIdentifier, "123", "123");
+				CBManager.instance.CreateUser (SystemInfo.deviceModel + SystemInfo.deviceUniqueIdentifier, System.Guid.NewGuid ().ToString ("N"), "123");
 			}
 		}
 
@@ -24,7 +24,8 @@ public class AutoRegUser : MonoBehaviour
 
 	void OnCreateUser (CBUser user, string error)
 	{
-		PlayerPrefs.SetInt ("_DAU_Created_", 1);
+		if (user != null)
+			PlayerPrefs.SetInt ("_DAU_Created_", 1);
 
 	}
 

@@ -8,7 +8,7 @@ public class BossGuideUI : MonoBehaviour
 
     private TouchCamera tc;
 
-    void Start()
+    void OnEnable()
     {
         transform.localScale = Vector3.one;
         tc = Camera.main.GetComponent<TouchCamera>();

@@ -6,9 +6,10 @@ using UnityEngine;
 public class CircularMenuButton
 {
 	/// <summary>
-	/// Serialized back-reference to the owning category, set only by the constructor.
+	/// Back-reference to the owning category, set only by the constructor; not serialized, since
+	/// the category holds this button by value.
 	/// </summary>
-	[SerializeField]
+	[System.NonSerialized]
 	private CircularMenuCategory parentCategory = null;
 
 	public string name;//The name of the button

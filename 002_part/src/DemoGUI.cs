@@ -235,6 +235,12 @@ public class DemoGUI : MonoBehaviour
     private void OnLeaderboardScore(bool success, string error)
     {
         Debug.LogWarning("*** Leaderboard score saved: " + success + " ***");
+        if (!success)
+        {
+            textLog = "ERROR: " + error;
+            busy = false;
+            return;
+        }
         // A saved score is not shown directly; the first page of the total highscores is reloaded,
         // and its handler clears the busy flag and then chains the request for the account's own
         // rank.
@@ -261,6 +267,12 @@ public class DemoGUI : MonoBehaviour
     private void OnAchievementProgress(bool success, string error)
     {
         Debug.LogWarning("*** Achievement progress saved: " + success + " ***");
+        if (!success)
+        {
+            textLog = "ERROR: " + error;
+            busy = false;
+            return;
+        }
         // Progress is not applied locally; the whole achievement list is reloaded, and the busy
         // flag is cleared in that load's handler.
         CBManager.instance.LoadAchievements();

@@ -116,8 +116,8 @@ public class DialogUIManager : MonoBehaviour {
         DialogInfoCount = _id;
         i = 0;
         // The panel is already shown and the story UI hidden before these checks, so an unknown ID
-        // leaves an empty dialog open.
-        if (!DialogInfoList.ContainsKey(_id)) { return; }
+        // types nothing; one past the last row is closed by LateUpdate.
+        if (!DialogInfoList.ContainsKey(_id)) { playContentByWord = false; return; }
         if (DialogInfoList[_id] == null) { return; }
         if (DialogInfoList[_id].content == string.Empty) { Debug.Log("no record"); return; }
 
@@ -247,7 +247,7 @@ public class DialogUIManager : MonoBehaviour {
 
         if (DialogInfoCount > DialogInfoList.Count)
         {
-            if (!ParseColor(DialogInfoList[DialogInfoCount].content).Equals(content.text))
+            if (DialogInfoList.ContainsKey(DialogInfoCount) && !ParseColor(DialogInfoList[DialogInfoCount].content).Equals(content.text))
             {
                 content.text = ParseColor(DialogInfoList[DialogInfoCount].content);
                 playContentByWord = false;

@@ -181,7 +181,7 @@ public class DynamicMovieCameraManager : MonoBehaviour {
 			path.effectPeek = effectPeek;
 			
 			int min = Random.Range(0, movieCamManager.pathGroup.Length);
-			movieCamManager.naviRoot.SetConfigedPath(movieCamManager.pathGroup[0].gameObject.GetComponent<ORPathConfig>());
+			movieCamManager.naviRoot.SetConfigedPath(movieCamManager.pathGroup[min].gameObject.GetComponent<ORPathConfig>());
 		}
 		movieCamManager.naviRoot.Play();
 		

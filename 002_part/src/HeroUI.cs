@@ -145,7 +145,7 @@ public class HeroUI : MonoBehaviour {
         saveheroselectid.spriteName = ((int)PlayerData._intance.unlockedHero[selectheroid] == 0) ? "goumaitubiao" : ((int)PlayerData._intance.selectedHero == selectheroid) ? "general_unselect" : "general_select";
 
         //顯示光暈物件
-        activeherofocus.transform.localPosition=new Vector3(-255+135*selectheroid,0,0);
+        activeherofocus.transform.localPosition=new Vector3(-255+135*PlayerData._intance.selectedHero,0,0);
 
         // Resizes the button to the sprite just set.
         saveheroselectid.MakePixelPerfect();

@@ -62,12 +62,12 @@ public class PlayerData : MonoBehaviour
 		tsvio = new Tsvio(Tsvio.Mode.TSVIO_TSV);
 		datapath = Application.persistentDataPath+"/"+fpath;
 
-		// On first run the bundled template is written to the save path, so the read below always
-		// finds a file.
+		// On first run the bundled template is written to the save path, encrypted as every save
+		// is, so the read below always finds a file it can decrypt.
 		if(!File.Exists(datapath))
 		{
 			tsvio.Parse(Encoding.UTF8.GetString(tasset.bytes));
-			tsvio.SaveTo(datapath);
+			File.WriteAllText(datapath, aes_.Encrypt(tsvio.TreeToString(tsvio.rootElement, 0)), Encoding.UTF8);
 		}
 
 		tsv_txt = File.ReadAllText(datapath, Encoding.UTF8);
@@ -270,9 +270,8 @@ public class PlayerData : MonoBehaviour
 		try{
 	        datapath = Application.persistentDataPath+"/"+fpath;
 	        // FileMode.Create truncates any existing save before the new text is written.
-	        StreamWriter sw = new StreamWriter(File.Open(datapath, System.IO.FileMode.Create), Encoding.UTF8);
-	        sw.Write(t);
-	        sw.Close();
+	        using(StreamWriter sw = new StreamWriter(File.Open(datapath, System.IO.FileMode.Create), Encoding.UTF8))
+	        	sw.Write(t);
 	        return true;
 		}
 		catch { Debug.Log("save error"); return false; }

@@ -86,9 +86,9 @@ public class ReinForcePoint : MonoBehaviour
                         // Caps the squad across all waves at spawnTotalNumber.
                         if (spawnedWaveNo < spawnTotalNumber)
                         {
-                            GameObject instance = ObjectPoolManager.Spawn(w.unitLevelPrefab[currentLvl], rallyPoint[i], Quaternion.identity) as GameObject;
+                            GameObject instance = ObjectPoolManager.Spawn(w.unitLevelPrefab[currentLvl], rallyPoint[spawnedWaveNo], Quaternion.identity) as GameObject;
                             UnitHeroAttack u = instance.GetComponent<UnitHeroAttack>();
-                            u.ReinForcePos = rallyPoint[i];
+                            u.ReinForcePos = rallyPoint[spawnedWaveNo];
                             u.reinForceBase = this;
                             
                             spawnList.Add(u);
@@ -352,7 +352,7 @@ public class ReinForcePoint : MonoBehaviour
     {
         for (int i = 0; i < autoSignTargets.Length; i++)
         {
-            if (autoSignTargets[i]!=null)
+            if (autoSignTargets[i]!=null && autoSignTargets[i].unitCreepAttack != null)
             {
                 autoSignTargets[i].unitCreepAttack.LoseTarget();
             }
@@ -437,7 +437,7 @@ public class ReinForcePoint : MonoBehaviour
         {
             result = -1;
         }
-        else
+        else if (Vector3.Distance(c1.thisT.position, rallyPoint[0]) > Vector3.Distance(c2.thisT.position, rallyPoint[0]))
         {
             result = 1;
         }

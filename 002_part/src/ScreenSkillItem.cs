@@ -179,9 +179,10 @@ public class ScreenSkillItem
 		yield return new WaitForSeconds(duration);
 
 		// This reuses the colliders hit earlier, so only units lowered above are raised back by
-		// the same offset.
+		// the same offset; a creep destroyed during the wait is skipped.
 		foreach (Collider col in cols)
 		{
+			if(col == null) continue;
 			UnitCreep unit = col.gameObject.GetComponent<UnitCreep>();
 			
 			if(unit.gameObject.layer == LayerManager.LayerCreepF())

@@ -86,6 +86,8 @@ public class ScreenSkillSlot : MonoBehaviour
 		if(skillID >= 0 && ScreenSkillManager._instance.usingID != skillID && ScreenSkillManager._instance.usingID >= 0)
 		{
 			ScreenSkillManager._instance.items[ScreenSkillManager._instance.usingID].preparing = false;
+			ScreenSkillManager._instance.usingID = -1;
+			ScreenSkillManager._instance.usingSkill = false;
 		}
 		
 		if(skillID < ScreenSkillManager._instance.items.Length && skillID >= 0)

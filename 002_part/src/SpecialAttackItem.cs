@@ -459,10 +459,16 @@ public class SpecialAttackCatch
             for(int i = 0; i < no; i++)
             {
                 Unit u = cols[i].GetComponent<Unit>();
-                // If any unit in range is held by another host, the whole catch is cancelled.
-                // Units already grabbed in earlier loop steps stay parented to the hands.
+                // If any unit in range is held by another host, the whole catch is cancelled and
+                // the units already grabbed in earlier loop steps are put back where they stood.
                 if(u.unitCatchMe != null && u.unitCatchMe != hostItem.GetHostUnit())
                 {
+                    for(int j = 0; j < i; j++)
+                    {
+                        cols[j].transform.parent = null;
+                        cols[j].transform.position = initpos[j];
+                        cols[j].transform.rotation = rots[j];
+                    }
                     hostItem.ResetHostSPATKState();
                     hostItem.ResetHostTarget();
                     yield break;

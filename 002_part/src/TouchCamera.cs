@@ -186,7 +186,7 @@ public class TouchCamera : MonoBehaviour {
     void On_PinchIn(Gesture gesture)
     {
         TouchCamera.Swiping = true;
-        if (DynamicMovieCameraManager._instance.processing || DialogUIManager._instance.showing)
+        if (Time.timeScale == 0 || DynamicMovieCameraManager._instance.processing || DialogUIManager._instance.showing)
         {
             return;
         }
@@ -213,7 +213,7 @@ public class TouchCamera : MonoBehaviour {
     void On_PinchOut(Gesture gesture)
     {
         TouchCamera.Swiping = true;
-        if (DynamicMovieCameraManager._instance.processing || DialogUIManager._instance.showing)
+        if (Time.timeScale == 0 || DynamicMovieCameraManager._instance.processing || DialogUIManager._instance.showing)
         {
             return;
         }

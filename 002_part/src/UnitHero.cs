@@ -643,13 +643,13 @@ public class UnitHero : Unit
 					animID = unitHeroAttack.atkFlyAnimID;
 				}
 				else{
-					// The int overload of Random.Range excludes its upper bound, so the last clip
-					// in the array is never picked here unless the array holds one clip.
-					animID = Random.Range(0, animationAttack.Length-1);
+					// The int overload of Random.Range excludes its upper bound, so any clip in
+					// the array may be picked.
+					animID = Random.Range(0, animationAttack.Length);
 				}
 			}
 			else{
-				animID = Random.Range(0, animationAttack.Length-1);
+				animID = Random.Range(0, animationAttack.Length);
 			}
 				
 			aniBody.CrossFade(animationAttack[animID].name, 0.2f);
@@ -702,7 +702,7 @@ public class UnitHero : Unit
 	public void PlayMove(){
 
 		if(aniBody!=null && animationMove!=null && animationMove.Length>0){
-			aniBody.CrossFade(animationMove[Random.Range(0, animationMove.Length-1)].name, 0.1f);
+			aniBody.CrossFade(animationMove[Random.Range(0, animationMove.Length)].name, 0.1f);
 		}
 	}
 	
@@ -715,7 +715,7 @@ public class UnitHero : Unit
 	
 	public void CheckAndMove(){
 		if(aniBody!=null && animationMove!=null && animationMove.Length>0 && !dead){
-			int i = Random.Range(0, animationMove.Length-1);
+			int i = Random.Range(0, animationMove.Length);
 			if(!aniBody.IsPlaying(animationMove[i].name)){
 				aniBody.CrossFade(animationMove[i].name, 0.1f);
 			}
@@ -764,7 +764,7 @@ public class UnitHero : Unit
 	
 	public void PlaySpawn(){
 		if(aniBody!=null && animationSpawn!=null && animationSpawn.Length>0){
-			aniBody.CrossFade(animationSpawn[Random.Range(0, animationSpawn.Length-1)].name);
+			aniBody.CrossFade(animationSpawn[Random.Range(0, animationSpawn.Length)].name);
 		}
 		if(audioSpawn!=null){
 			AudioManager.PlaySound(audioSpawn, thisT.position);
@@ -775,7 +775,7 @@ public class UnitHero : Unit
 		if(hitting) return;
 
 		if(aniBody!=null && animationHit!=null && animationHit.Length>0){
-			int id = Random.Range(0, animationHit.Length-1);
+			int id = Random.Range(0, animationHit.Length);
 			aniBody.CrossFade(animationHit[id].name);
 			
 			StartCoroutine(WaitHittingTime(animationHit[id].length));
@@ -815,7 +815,7 @@ public class UnitHero : Unit
 				i=designatedDeathAni;
 			}
 			else{
-				i = Random.Range(0, animationDead.Length-1);
+				i = Random.Range(0, animationDead.Length);
 			}
 			
 			deadAnim = animationDead[i].name;

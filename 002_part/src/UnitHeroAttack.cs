@@ -281,7 +281,7 @@ public class UnitHeroAttack : MonoBehaviour {
 							MoveToPoint(target.thisT.position);
 							unit.ResumeMoving();
 							unit.PlayMove();
-							
+							return;
 						}
 						else if(unit.ForceMoving){
 							// clear the target's ForceMoving , if set
@@ -317,7 +317,7 @@ public class UnitHeroAttack : MonoBehaviour {
 			}
 			else{
 			
-				if(targetInLos){ targetInLos=true; }
+				if(targetInLos){ targetInLos=false; }
 				
 				if(attackMethod == _AttackMethod.Melee){
 					unit.StopMoving();
@@ -780,12 +780,12 @@ public class UnitHeroAttack : MonoBehaviour {
 			}
 
 
-			if(stun>0)target.ApplyStun(stun);
+			if(stun>0)targetUnit.ApplyStun(stun);
 			
 			if(hitBack.IsApplicable()){
-				if(!hitBack.AOE)	target.ApplyHitBack( hitBack.duration, unit, false);
+				if(!hitBack.AOE)	targetUnit.ApplyHitBack( hitBack.duration, unit, false);
 				else {
-					Collider[] cols =  Physics.OverlapSphere(target.thisT.position, hitBack.aoeRadius, GetTargetMask());
+					Collider[] cols =  Physics.OverlapSphere(targetUnit.thisT.position, hitBack.aoeRadius, GetTargetMask());
 					foreach(Collider col in cols){
 						Unit tempTargetUnit= col.gameObject.GetComponent<Unit>();
 						tempTargetUnit.ApplyHitBack( hitBack.duration, unit, false);
@@ -794,9 +794,9 @@ public class UnitHeroAttack : MonoBehaviour {
 			}
 			
 			if(hitFly.IsApplicable()){
-				if(!hitFly.AOE)	target.ApplyHitFly( hitFly.duration, unit);
+				if(!hitFly.AOE)	targetUnit.ApplyHitFly( hitFly.duration, unit);
 				else {
-					Collider[] cols =  Physics.OverlapSphere(target.thisT.position, hitFly.aoeRadius, GetTargetMask());
+					Collider[] cols =  Physics.OverlapSphere(targetUnit.thisT.position, hitFly.aoeRadius, GetTargetMask());
 					foreach(Collider col in cols){
 						Unit tempTargetUnit= col.gameObject.GetComponent<Unit>();
 						tempTargetUnit.ApplyHitFly( hitFly.duration, unit);
@@ -807,19 +807,19 @@ public class UnitHeroAttack : MonoBehaviour {
 			
 			// This hero becomes the creep's attacker when its beenAttackedPrio is higher. A
 			// non-aggressive creep with no target of its own also turns to fight this hero.
-			if((target as UnitCreep).unitCreepAttack!=null){
-				if(target.lastUnitAttackMe!=unit){
-					if(unit.TargetModeAvalible(target as UnitCreep)){	
-							if( target.lastUnitAttackMe==null){
-								target.lastUnitAttackMe=unit;
+			if((targetUnit as UnitCreep).unitCreepAttack!=null){
+				if(targetUnit.lastUnitAttackMe!=unit){
+					if(unit.TargetModeAvalible(targetUnit as UnitCreep)){	
+							if( targetUnit.lastUnitAttackMe==null){
+								targetUnit.lastUnitAttackMe=unit;
 							}
 							else{
-								if(unit.beenAttackedPrio > target.lastUnitAttackMe.beenAttackedPrio){
-									target.lastUnitAttackMe=unit;
+								if(unit.beenAttackedPrio > targetUnit.lastUnitAttackMe.beenAttackedPrio){
+									targetUnit.lastUnitAttackMe=unit;
 								}
-								else if( !(target as UnitCreep).Aggressive && (target as UnitCreep).unitCreepAttack && (target as UnitCreep).unitCreepAttack.target== null){
-									target.lastUnitAttackMe=unit;
-									(target as UnitCreep).unitCreepAttack.target=unit;
+								else if( !(targetUnit as UnitCreep).Aggressive && (targetUnit as UnitCreep).unitCreepAttack && (targetUnit as UnitCreep).unitCreepAttack.target== null){
+									targetUnit.lastUnitAttackMe=unit;
+									(targetUnit as UnitCreep).unitCreepAttack.target=unit;
 								}
 							}
 						
@@ -827,10 +827,10 @@ public class UnitHeroAttack : MonoBehaviour {
 					}
 				}
 				else {
-					if(unit.TargetModeAvalible(target as UnitCreep)){
-						if( !(target as UnitCreep).Aggressive && (target as UnitCreep).unitCreepAttack && (target as UnitCreep).unitCreepAttack.target== null){
-							target.lastUnitAttackMe=unit;
-							(target as UnitCreep).unitCreepAttack.target=unit;
+					if(unit.TargetModeAvalible(targetUnit as UnitCreep)){
+						if( !(targetUnit as UnitCreep).Aggressive && (targetUnit as UnitCreep).unitCreepAttack && (targetUnit as UnitCreep).unitCreepAttack.target== null){
+							targetUnit.lastUnitAttackMe=unit;
+							(targetUnit as UnitCreep).unitCreepAttack.target=unit;
 						}
 					}
 				}
@@ -936,8 +936,7 @@ public class UnitHeroAttack : MonoBehaviour {
 	
 	/// <summary>
 	/// Sorts creeps by GetDistanceMovedCreep in descending order, so the creep that has moved
-	/// furthest comes first and becomes tempColList[0]. It never returns 0, so even equal distances
-	/// are given an order.
+	/// furthest comes first and becomes tempColList[0]; equal distances compare as 0.
 	/// </summary>
 	public int Compare(Collider c1,Collider c2) {
 		Unit u1 = c1.GetComponent<Unit>();
@@ -947,7 +946,7 @@ public class UnitHeroAttack : MonoBehaviour {
 		if(u1.GetDistanceMovedCreep() < u2.GetDistanceMovedCreep()) {
 			i=1;
 		}
-		else {
+		else if(u1.GetDistanceMovedCreep() > u2.GetDistanceMovedCreep()) {
 			i=-1;
 		}
 		return i;
@@ -1043,6 +1042,8 @@ public class UnitHeroAttack : MonoBehaviour {
 				}
 				else{
 					target= hit.transform.GetComponent<UnitCreep>();
+					unit.Selecting=false;
+					UnitHero.lastSelectedHero=null;
 					return;
 				}
 				

@@ -316,7 +316,7 @@ public class UnitHeroSkill : MonoBehaviour {
 	
 	IEnumerator Kill3Meter(SkillItem it) {
 		float[] ratio = new float[]{0.03f, 0.1f, 0.15f, 0.45f};
-		if (Random.Range(0f, 1f) <= ratio[it.skillLevel]) {
+		if (Random.Range(0f, 1f) > ratio[it.skillLevel]) {
 			atk.FiringSkill = false;
 			currentItem = null;
 			it.ResetCoolDown();
@@ -515,13 +515,13 @@ public class UnitHeroSkill : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// After 5 s, this puts back the exact armour type saved for each hero, rather than subtracting
-	/// one, so a second overlapping cast restores in order of expiry.
+	/// After 5 s, this takes back the one armour type that its cast added to each hero, so
+	/// overlapping casts leave each hero at its own armour once both have expired.
 	/// </summary>
 	IEnumerator ShieldRestore(Unit[] units, int[] lastArmor) {
 		yield return new WaitForSeconds(5f);
 		for (int i = 0; i < units.Length; i ++ ) {
-			units[i].armorType = lastArmor[i];
+			units[i].armorType -= 1;
 			units[i].transform.Find("shieldUp").GetComponent<Renderer>().enabled = false;
 		}
 	}
@@ -653,7 +653,7 @@ public class UnitHeroSkill : MonoBehaviour {
 		yield return new WaitForSeconds(6.5f);
 		for (int i = 0; i < units.Length; i ++ ) {
 			if (units[i] != null) {
-				units[i].armorType = lastArmor[i];
+				units[i].armorType += 1;
 			}
 		}
 	}
@@ -804,7 +804,7 @@ public class UnitHeroSkill : MonoBehaviour {
 			UnitCreep u = this.tempDown as UnitCreep;
 			if (u != null) {
 				u.unitCreepAttack.SetDamgePercent(dmgDown[skill.skillLevel]);
-				u.GetComponent<UnitHUDText>().SetRedText(ScreenSkillManager._instance.messageItems[36] + (int)((1 - dmgDown[skill.skillLevel]) * 100f) + "%");
+				u.GetComponent<UnitHUDText>().SetRedText(ScreenSkillManager._instance.messageItems[36] + Mathf.RoundToInt((1 - dmgDown[skill.skillLevel]) * 100f) + "%");
 			}
 		}
 	}
@@ -951,6 +951,7 @@ public class UnitHeroSkill : MonoBehaviour {
 		if (this.atk.target != null && this.atk.target.tag == "EnemyBoss") {
 			atk.FiringSkill = false;
 			currentItem = null;
+			it.ResetCoolDown();
 			yield break;
 		}
 		atk.FiringSkill = true;

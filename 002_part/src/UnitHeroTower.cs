@@ -160,6 +160,9 @@ public class UnitHeroTower : UnitTower {
 		spawnWaveFinished=false;
 		spawnedWaveNo=0;
 		upgrading=false;
+		// Gives back the technic reduction that OnEnable takes, so each enable starts from the
+		// set interval.
+		waves[0].spawnUnitInterval+=TechnicManager._instance.ReduceWarriorSpawnTime(this);
 	}
 
 	IEnumerator SpawnTowerUnit(){
@@ -264,7 +267,7 @@ public class UnitHeroTower : UnitTower {
 						inRangeList.Add(uc);
 					}
 				}
-				// Nearest to rallyPoint[0] first.
+				// Nearest to the search point first.
 				inRangeList.Sort(Compare);
 			}
 			for(int i=0;i<spawnTotalNumber;i++){
@@ -356,7 +359,7 @@ public class UnitHeroTower : UnitTower {
 
 	public void LostAttackingListTarget(){
 		for(int i=0;i<autoSignTargets.Length;i++){
-			if(autoSignTargets[i] !=null){
+			if(autoSignTargets[i] !=null && autoSignTargets[i].unitCreepAttack!=null){
 				autoSignTargets[i].unitCreepAttack.LoseTarget();
 			}
 			autoSignTargets[i]=null;
@@ -489,9 +492,9 @@ public class UnitHeroTower : UnitTower {
 	
 	public int Compare(UnitCreep c1,UnitCreep c2){
 		int value=0;
-		if(Vector3.Distance(c1.thisT.position,rallyPoint[0])<Vector3.Distance(c2.thisT.position,rallyPoint[0])){
+		if(Vector3.Distance(c1.thisT.position,realRallyPos)<Vector3.Distance(c2.thisT.position,realRallyPos)){
 			value=-1;
-		}else{
+		}else if(Vector3.Distance(c1.thisT.position,realRallyPos)>Vector3.Distance(c2.thisT.position,realRallyPos)){
 			value=1;
 		}
 		return value;

@@ -340,6 +340,7 @@ namespace UnityEngine
         public static float Abs(float v) { return Math.Abs(v); }
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+        public static int RoundToInt(float f) { return (int)Math.Round(f); }
 
         public static float Clamp(float v, float min, float max)
         {
