@@ -219,9 +219,14 @@ public class CombatTests : WorldTest
         Assert.Equal(1, GameMainUI2.killNo);
         Assert.Contains(squad, s => s.unit.HPAttribute.HP < 66);   // the creep fought back
 
+        UnitCreep next = Creep(new Vector3(1, 0, 3), 150, 8);     // the next creep comes to the same soldiers
+        Seconds(8);
+        Assert.False(next.gameObject.activeSelf);
+        Assert.Equal(2, GameMainUI2.killNo);
+
         List<UnitHeroAttack> recruits = new List<UnitHeroAttack>(squad);
         Assert.True(barracks.Upgrade());
-        Assert.Equal(65, GameControl.GetResourceVal(0));    // 100 + 15 reward - 50
+        Assert.Equal(80, GameControl.GetResourceVal(0));    // 100 + 2 x 15 reward - 50
         Assert.Equal(2, barracks.spawnList.Count);
         Assert.All(barracks.spawnList, s => Assert.Equal(99f, s.unit.HPAttribute.fullHP, 3));
         Assert.All(recruits, s => Assert.False(s.gameObject.activeSelf));

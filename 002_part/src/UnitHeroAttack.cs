@@ -317,7 +317,7 @@ public class UnitHeroAttack : MonoBehaviour {
 			}
 			else{
 			
-				if(targetInLos){ targetInLos=false; }
+				if(targetInLos){ targetInLos=true; }
 				
 				if(attackMethod == _AttackMethod.Melee){
 					unit.StopMoving();
