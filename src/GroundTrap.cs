@@ -68,19 +68,19 @@ public class GroundTrap : MonoBehaviour {
                      //怪物被陷阱定身拉出来了 如果短时间内不能触发陷阱..
                      StartCoroutine(WaitReTrap());
 
-                     var c1 = c.GetComponent<UnitCreep>();
+                     var creep = c.GetComponent<UnitCreep>();
 
 
                      // Only creeps at or below 150 HP are snapped to the trap centre.
-                     if (c1.HPAttribute.HP <= 150f)
+                     if (creep.HPAttribute.HP <= 150f)
                      {
-                         c1.thisT.position = this.transform.position;//将怪物的位置对齐到陷阱为中心位置...
+                         creep.thisT.position = this.transform.position;//将怪物的位置对齐到陷阱为中心位置...
                      }
                      
 
 
 
-                     c1.ApplyDamage(150f, 0, null);
+                     creep.ApplyDamage(150f, 0, null);
 
 
 

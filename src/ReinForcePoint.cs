@@ -32,7 +32,7 @@ public class ReinForcePoint : MonoBehaviour
     private List<UnitCreep> inRangeList = new List<UnitCreep>();
     UnitCreep lastTarget;
     public UnitCreep[] autoSignTargets;
-    UnitCreep test;
+    UnitCreep lastCountedTarget;
     private List<UnitCreep> tempList = new List<UnitCreep>();
 
     private bool rallyAlreadySet;
@@ -86,7 +86,7 @@ public class ReinForcePoint : MonoBehaviour
                         // Caps the squad across all waves at spawnTotalNumber.
                         if (spawnedWaveNo < spawnTotalNumber)
                         {
-                            GameObject instance = ObjectPoolManager.Spawn(w.unitLevelPrefab[currentLvl], rallyPoint[spawnedWaveNo], Quaternion.identity) as GameObject;
+                            GameObject instance = ObjectPoolManager.Spawn(w.unitLevelPrefab[currentLvl], rallyPoint[spawnedWaveNo], Quaternion.identity);
                             UnitHeroAttack u = instance.GetComponent<UnitHeroAttack>();
                             u.ReinForcePos = rallyPoint[spawnedWaveNo];
                             u.reinForceBase = this;
@@ -296,15 +296,15 @@ public class ReinForcePoint : MonoBehaviour
 
     int GetAtkTargetCount()
     {
-        test = null;
+        lastCountedTarget = null;
         int count = 0;
         foreach (UnitCreep tg in autoSignTargets)
         {
             if (tg != null
-                && test != tg)
+                && lastCountedTarget != tg)
             {
                 count++;
-                test = tg;
+                lastCountedTarget = tg;
             }
         }
         return count;

@@ -99,7 +99,7 @@ public class ScreenSkillItem
 		
 
 		float totaltime = 0;
-		LayerMask maskTower = ( 1 << LayerManager.LayerCreep()) | ( 1 << LayerManager.LayerCreepF());
+		LayerMask mask = ( 1 << LayerManager.LayerCreep()) | ( 1 << LayerManager.LayerCreepF());
 		
 		float intv = 0;
 		
@@ -114,7 +114,7 @@ public class ScreenSkillItem
 			{
 				// The sphere is queried again each tick, so creeps entering the area later are
 				// also hit.
-				Collider[] cols = Physics.OverlapSphere(pos, range, maskTower);
+				Collider[] cols = Physics.OverlapSphere(pos, range, mask);
 				foreach (Collider col in cols)
 				{
 					Unit unit = col.gameObject.GetComponent<Unit>();
@@ -139,10 +139,10 @@ public class ScreenSkillItem
 		yield return new WaitForSeconds(delay);
 		
 		
-		LayerMask maskTower = ( 1 << LayerManager.LayerCreep()) | ( 1 << LayerManager.LayerCreepF());
+		LayerMask mask = ( 1 << LayerManager.LayerCreep()) | ( 1 << LayerManager.LayerCreepF());
 
-		Collider[] cols0 = Physics.OverlapSphere(pos, range, maskTower);
-		foreach (Collider col in cols0)
+		Collider[] cols = Physics.OverlapSphere(pos, range, mask);
+		foreach (Collider col in cols)
 		{
 			Unit unit = col.gameObject.GetComponent<Unit>();
 			// Every creep in range gets a new slow of 5 with factor 0.75.

@@ -109,19 +109,19 @@ public class SkillItem{
 
 		//降低视力
 		if(name=="NoThreat"&& skillLevel>0){
-			float[] de=new float[4]{120,100,80,55};
-			cooldown=de[skillLevel];
+			float[] cds=new float[4]{120,100,80,55};
+			cooldown=cds[skillLevel];
 		}
 		//降低回城cd
 		if(name=="MoveFromBattle"&& skillLevel>0){
-			float[] de=new float[4]{60,50,40,23};
-			cooldown=de[skillLevel];
+			float[] cds=new float[4]{60,50,40,23};
+			cooldown=cds[skillLevel];
 		}
 		//增加红龙攻速
 		if(name=="FastAttack"&& skillLevel>0){
-			float[] de=new float[4]{0.1f,0.3f,0.5f,1.0f};
+			float[] cooldownCuts=new float[4]{0.1f,0.3f,0.5f,1.0f};
 			// Lowers the attack cooldown itself; level 2 takes 0.5 seconds off.
-			skill.atk.cooldown-=de[skillLevel];
+			skill.atk.cooldown-=cooldownCuts[skillLevel];
 		}
 	}
 

@@ -93,7 +93,7 @@ public class UnitHero : Unit
 		// add collider if none
 		if(thisObj.GetComponent<Collider>()==null){
 			// A pooled hero with no collider gets a small sphere at its centre.
-			SphereCollider coll = (SphereCollider)thisObj.AddComponent<SphereCollider>();
+			SphereCollider coll = thisObj.AddComponent<SphereCollider>();
 			coll.center = new Vector3(0, 0, 0);
 			coll.radius = 0.25f;
 		}

@@ -204,20 +204,20 @@ public class UnitHeroAttack : MonoBehaviour {
 							}
 							
 							unit.canAttack=true;
-							bool pbu=false;
+							bool facingTarget=false;
 							if(!target.deading){
 								Quaternion rot=Quaternion.LookRotation(target.thisT.position-unit.thisT.position );
 								rot.eulerAngles=new Vector3(0, rot.eulerAngles.y,0);
 								unit.thisT.rotation=Quaternion.Slerp(unit.thisT.rotation, rot, turnTargetSpeed*Time.deltaTime);
 								// Attacking is allowed only once the hero faces within 30 degrees
 								// of the target.
-								pbu= (Quaternion.Angle(rot, unit.thisT.rotation) <= 30);
+								facingTarget= (Quaternion.Angle(rot, unit.thisT.rotation) <= 30);
 							}
 							
 							unit.StopMoving();
 							unit.PlayIdle();
 							
-							if(meleeState!=_MeleeState.Attacking && pbu){
+							if(meleeState!=_MeleeState.Attacking && facingTarget){
 								unit.StopAnimation();
 
 								meleeState = _MeleeState.Attacking;

@@ -21,9 +21,9 @@ public class UnitHeroSkill : MonoBehaviour {
 	
 	private SkillItem currentItem;
 	
-	private SkillItem tempItem;
+	private SkillItem readyItem;
 	
-	private Unit temp;
+	private Unit castTarget;
 	
 	private Vector3 targetPos;
 	
@@ -99,9 +99,9 @@ public class UnitHeroSkill : MonoBehaviour {
 			// currentItem, and it stays queued until FireMagic runs it or it is cleared. Later
 			// ready skills wait for the next frame after currentItem is nulled.
 			if (skills[i].ActiveInList && skills[i].realLevel > 0) {
-				tempItem = skills[i].WaitCoolDown();
-				if (tempItem != null && currentItem == null) {
-					currentItem = tempItem;
+				readyItem = skills[i].WaitCoolDown();
+				if (readyItem != null && currentItem == null) {
+					currentItem = readyItem;
 				}
 			}
 		}
@@ -322,8 +322,8 @@ public class UnitHeroSkill : MonoBehaviour {
 			it.ResetCoolDown();
 			yield break;
 		}
-		temp = this.atk.target;
-		targetPos = temp.thisT.position;
+		castTarget = this.atk.target;
+		targetPos = castTarget.thisT.position;
 		atk.FiringSkill = true;
 		NGUINotify._instance.AddNotify(ScreenSkillManager._instance.messageItems[12]);
 		atk.unit.PlayAnim(it.name);
@@ -366,8 +366,8 @@ public class UnitHeroSkill : MonoBehaviour {
 
 		// Needs atk.target to be set. The slow is still centred on the hero, while only the effect
 		// is placed at the target's position.
-		temp = this.atk.target;
-		targetPos = temp.thisT.position;
+		castTarget = this.atk.target;
+		targetPos = castTarget.thisT.position;
 		atk.FiringSkill = true;
 		NGUINotify._instance.AddNotify(ScreenSkillManager._instance.messageItems[13]);
 		atk.unit.PlayAnim(it.name);
@@ -414,8 +414,8 @@ public class UnitHeroSkill : MonoBehaviour {
 	}
 	
 	IEnumerator Damage3Meter(SkillItem it) {
-		temp = this.atk.target;
-		targetPos = temp.thisT.position;
+		castTarget = this.atk.target;
+		targetPos = castTarget.thisT.position;
 		atk.FiringSkill = true;
 		NGUINotify._instance.AddNotify(ScreenSkillManager._instance.messageItems[14]);
 		atk.unit.PlayAnim(it.name);
@@ -480,7 +480,7 @@ public class UnitHeroSkill : MonoBehaviour {
 		float[] radius = new float[]{1.5f, 2f, 3.5f, 4f};
 		
 		Collider[] c = Physics.OverlapSphere(atk.unit.thisT.position, radius[it.skillLevel], 1 << LayerManager.LayerHero() | 1 << LayerManager.LayerHeroUserControl());
-		List<int> lastA = new List<int>();
+		List<int> lastArmor = new List<int>();
 		List<Unit> heros = new List<Unit>();
 		if (c != null && c.Length > 0) {
 			for (int i =0; i < c.Length; i ++ ) {
@@ -491,7 +491,7 @@ public class UnitHeroSkill : MonoBehaviour {
 				// Each hero needs a child named shieldUp with a Renderer.
 				if (u.armorType >= 0 && u.armorType <= 2) {
 						heros.Add(u);
-						lastA.Add(u.armorType);
+						lastArmor.Add(u.armorType);
 						u.armorType += 1;
 						u.transform.Find("shieldUp").GetComponent<Renderer>().enabled = true;
 					}
@@ -500,7 +500,7 @@ public class UnitHeroSkill : MonoBehaviour {
 			}
 		}
 		if (heros.Count > 0) {
-			this.StartCoroutine(ShieldRestore(heros.ToArray(), lastA.ToArray()));
+			this.StartCoroutine(ShieldRestore(heros.ToArray(), lastArmor.ToArray()));
 			NGUINotify._instance.AddNotify(ScreenSkillManager._instance.messageItems[15]);
 		}
 		
@@ -601,8 +601,8 @@ public class UnitHeroSkill : MonoBehaviour {
 		
 		// Creep layers with a radius per skillLevel. Colliders there must carry a Unit component.
 		Collider[] c = Physics.OverlapSphere(atk.unit.thisT.position, radius[it.skillLevel], 1 << LayerManager.LayerCreep() | 1 << LayerManager.LayerCreepF());
-		List<int> lastA = new List<int>();
-		List<Unit> heros = new List<Unit>();
+		List<int> lastArmor = new List<int>();
+		List<Unit> creeps = new List<Unit>();
 		if (c != null && c.Length > 0) {
 			for (int i =0; i < c.Length; i ++ ) {
 			
@@ -611,29 +611,29 @@ public class UnitHeroSkill : MonoBehaviour {
 				// 2, and likewise for 5 to 7, 12 to 13 and 15 to 16. The checks run in sequence on
 				// the new value, so 13 becomes 12 and then 11.
 				if (u.armorType >= 1 && u.armorType <= 3) {
-					heros.Add(u);
-					lastA.Add(u.armorType);
+					creeps.Add(u);
+					lastArmor.Add(u.armorType);
 					u.armorType -= 1;
 				}
 				if (u.armorType >= 5 && u.armorType <= 7) {
-					heros.Add(u);
-					lastA.Add(u.armorType);
+					creeps.Add(u);
+					lastArmor.Add(u.armorType);
 					u.armorType -= 1;
 				}
 				if (u.armorType >= 12 && u.armorType <= 13) {
-					heros.Add(u);
-					lastA.Add(u.armorType);
+					creeps.Add(u);
+					lastArmor.Add(u.armorType);
 					u.armorType -= 1;
 				}
 				if (u.armorType >= 15 && u.armorType <= 16) {
-					heros.Add(u);
-					lastA.Add(u.armorType);
+					creeps.Add(u);
+					lastArmor.Add(u.armorType);
 					u.armorType -= 1;
 				}
 			}
 		}
-		if (heros.Count > 0) {
-			this.StartCoroutine(ShieldRestore2(heros.ToArray(), lastA.ToArray()));
+		if (creeps.Count > 0) {
+			this.StartCoroutine(ShieldRestore2(creeps.ToArray(), lastArmor.ToArray()));
 		
 		}
 		NGUINotify._instance.AddNotify(ScreenSkillManager._instance.messageItems[17]);
@@ -746,8 +746,8 @@ public class UnitHeroSkill : MonoBehaviour {
 	}
 	
 	IEnumerator FireBlast(SkillItem it) {
-		temp = this.atk.target;
-		targetPos = temp.thisT.position;
+		castTarget = this.atk.target;
+		targetPos = castTarget.thisT.position;
 		atk.FiringSkill = true;
 		NGUINotify._instance.AddNotify(ScreenSkillManager._instance.messageItems[19]);
 		atk.unit.PlayAnim(it.name);
@@ -789,7 +789,7 @@ public class UnitHeroSkill : MonoBehaviour {
 		it.ResetCoolDown();
 	}
 	
-	private Unit tempDown;
+	private Unit damageDownAttacker;
 	
 	/// <summary>
 	/// Each new attacker gets its damage scaled down once, by a factor per skills[3].skillLevel.
@@ -797,11 +797,11 @@ public class UnitHeroSkill : MonoBehaviour {
 	/// </summary>
 	public void PassiveDamageDown() {
 		
-		if (atk.unit.lastUnitAttackMe != null && tempDown != atk.unit.lastUnitAttackMe) {
-			this.tempDown = atk.unit.lastUnitAttackMe;
+		if (atk.unit.lastUnitAttackMe != null && damageDownAttacker != atk.unit.lastUnitAttackMe) {
+			this.damageDownAttacker = atk.unit.lastUnitAttackMe;
 			var skill = skills[3];
 			float[] dmgDown = new float[]{0.95f, 0.9f, 0.85f, 0.8f};
-			UnitCreep u = this.tempDown as UnitCreep;
+			UnitCreep u = this.damageDownAttacker as UnitCreep;
 			if (u != null) {
 				u.unitCreepAttack.SetDamgePercent(dmgDown[skill.skillLevel]);
 				u.GetComponent<UnitHUDText>().SetRedText(ScreenSkillManager._instance.messageItems[36] + Mathf.RoundToInt((1 - dmgDown[skill.skillLevel]) * 100f) + "%");
@@ -811,8 +811,8 @@ public class UnitHeroSkill : MonoBehaviour {
 	
 	
 	IEnumerator ArrowRain(SkillItem it) {
-		temp = this.atk.target;
-		targetPos = temp.thisT.position;
+		castTarget = this.atk.target;
+		targetPos = castTarget.thisT.position;
 		atk.FiringSkill = true;
 		NGUINotify._instance.AddNotify(ScreenSkillManager._instance.messageItems[20]);
 		atk.unit.PlayAnim(it.name);
@@ -853,8 +853,8 @@ public class UnitHeroSkill : MonoBehaviour {
 	
 	
 	IEnumerator FallStone(SkillItem it) {
-		temp = this.atk.target;
-		targetPos = temp.thisT.position;
+		castTarget = this.atk.target;
+		targetPos = castTarget.thisT.position;
 		atk.FiringSkill = true;
 		NGUINotify._instance.AddNotify(ScreenSkillManager._instance.messageItems[21]);
 		atk.unit.PlayAnim(it.name);
@@ -877,8 +877,8 @@ public class UnitHeroSkill : MonoBehaviour {
 		int[] dmg = new int[]{45, 60, 100, 150};
 		
 		// Damage hits only the original target, and only if it is still active after the waits.
-		if (temp != null && temp.gameObject.activeInHierarchy) {
-			temp.ApplyDamage(dmg[it.skillLevel], atk.unit.damageType, atk.unit);
+		if (castTarget != null && castTarget.gameObject.activeInHierarchy) {
+			castTarget.ApplyDamage(dmg[it.skillLevel], atk.unit.damageType, atk.unit);
 		}
 		
 		float excuteTime = totalItemTime - ((Time.realtimeSinceStartup) - preTime) - 0.6f;

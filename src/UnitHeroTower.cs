@@ -56,7 +56,7 @@ public class UnitHeroTower : UnitTower {
 						// spawnedWaveNo caps the total across all waves, and nothing spawns while
 						// an upgrade is running.
 						if(spawnedWaveNo<spawnTotalNumber && !upgrading){
-							GameObject unitObj=(GameObject)ObjectPoolManager.Spawn(w.unitLevelPrefab[currentLvl],w.spawnPos.position,Quaternion.identity);
+							GameObject unitObj=ObjectPoolManager.Spawn(w.unitLevelPrefab[currentLvl],w.spawnPos.position,Quaternion.identity);
 							UnitHeroAttack unitAttack=unitObj.GetComponent<UnitHeroAttack>();
 							unitAttack.towerSpawnMe=this;
 
@@ -177,7 +177,7 @@ public class UnitHeroTower : UnitTower {
 							// spawns.
 							yield return new WaitForSeconds(w.spawnUnitInterval);
 							if(spawnedWaveNo<spawnTotalNumber && !upgrading ){
-								GameObject unitObj=(GameObject)ObjectPoolManager.Spawn(w.unitLevelPrefab[currentLvl],w.spawnPos.position,Quaternion.identity);
+								GameObject unitObj=ObjectPoolManager.Spawn(w.unitLevelPrefab[currentLvl],w.spawnPos.position,Quaternion.identity);
 								UnitHeroAttack unitAttack=unitObj.GetComponent<UnitHeroAttack>();
 								unitAttack.towerSpawnMe=this;
 								
@@ -255,10 +255,9 @@ public class UnitHeroTower : UnitTower {
 	IEnumerator AutoAssignSoilderTarget(){
 		while (true) {
 			inRangeList.Clear();
-			LayerMask l=GetTargetMask();
-
+			
 			// Enemies are searched within 2.5 of the rally point, not the tower.
-			Collider[] cols=Physics.OverlapSphere(realRallyPos,2.5f,l);
+			Collider[] cols=Physics.OverlapSphere(realRallyPos,2.5f,GetTargetMask());
 			if(cols.Length>0){
 				foreach(Collider c in cols){
 					UnitCreep uc=c.GetComponent<UnitCreep>();
@@ -315,17 +314,17 @@ public class UnitHeroTower : UnitTower {
 		}
 	}
 
-	private UnitCreep test;
+	private UnitCreep lastCountedTarget;
 	//正在攻击的目标数量  
 	private int GetAtkTargetCount(){
 		// Counts changes between neighbouring non-null entries: [A,A,B] gives 2, [A,B,A] gives 3.
-		test=null;
+		lastCountedTarget=null;
 		int targetCount=0;
 		foreach(UnitCreep u in autoSignTargets){
 			if(u!=null){
-				if(test!=u){
+				if(lastCountedTarget!=u){
 					targetCount++;
-					test=u;
+					lastCountedTarget=u;
 				}
 			}
 		}
@@ -480,7 +479,7 @@ public class UnitHeroTower : UnitTower {
 		}
 		spawnList.Clear();
 		for(int i=0;i<spawnNum;i++){
-			GameObject unitObj=(GameObject)ObjectPoolManager.Spawn(waves[0].unitLevelPrefab[currentLvl],atkWhenPos[i],Quaternion.identity);
+			GameObject unitObj=ObjectPoolManager.Spawn(waves[0].unitLevelPrefab[currentLvl],atkWhenPos[i],Quaternion.identity);
 			UnitHeroAttack unitAttack=unitObj.GetComponent<UnitHeroAttack>();
 			unitAttack.towerSpawnMe=this;
 			spawnList.Add(unitAttack);
