@@ -31,7 +31,7 @@ public class DialogUIManager : MonoBehaviour {
     /// <summary>
     /// Current row ID; rows start at 1 because row 0 is the table header.
     /// </summary>
-    private int DialogInfoCount = 1;
+    private int currentDialogID = 1;
 
     public bool showing
     {
@@ -43,17 +43,17 @@ public class DialogUIManager : MonoBehaviour {
     /// </summary>
     private bool activeDialog = true;
     private bool playContentByWord;
-    private UISprite uiSpriteName;
+    private UISprite headSprite;
     private UILabel speaker;
     private UILabel content;
     private UIButton next;
-    private int i;
+    private int charIndex;
     private string parsecolor;
 
     void Awake()
     {
         _instance = this;
-        uiSpriteName = uiPanel.transform.Find("headtitle").GetComponent<UISprite>();
+        headSprite = uiPanel.transform.Find("headtitle").GetComponent<UISprite>();
         speaker = uiPanel.transform.Find("name").GetComponent<UILabel>();
         content = uiPanel.transform.Find("content").GetComponent<UILabel>();
         if (tAsset != null)
@@ -113,8 +113,8 @@ public class DialogUIManager : MonoBehaviour {
         HideUIExceptStory();    
         playContentByWord = true;
         uiPanel.gameObject.SetActive(true);
-        DialogInfoCount = _id;
-        i = 0;
+        currentDialogID = _id;
+        charIndex = 0;
         // The panel is already shown and the story UI hidden before these checks, so an unknown ID
         // types nothing; one past the last row is closed by LateUpdate.
         if (!DialogInfoList.ContainsKey(_id)) { playContentByWord = false; return; }
@@ -123,18 +123,18 @@ public class DialogUIManager : MonoBehaviour {
 
         if (DialogInfoList[_id].side)
         {
-            uiSpriteName.transform.localPosition = leftSide.localPosition;
+            headSprite.transform.localPosition = leftSide.localPosition;
             speaker.transform.localPosition = leftSide.localPosition + new Vector3(100, 50, 0);
         }
         else
         {
-            uiSpriteName.transform.localPosition = rightSide.localPosition;
+            headSprite.transform.localPosition = rightSide.localPosition;
             speaker.transform.localPosition = rightSide.localPosition + new Vector3(-150, 50, 0);
         }
-        uiSpriteName.spriteName = DialogInfoList[_id].uiSpriteName;
+        headSprite.spriteName = DialogInfoList[_id].uiSpriteName;
         speaker.text = DialogInfoList[_id].speaker;
         lastInterval = Time.realtimeSinceStartup;
-        uiSpriteName.MakePixelPerfect();
+        headSprite.MakePixelPerfect();
     }
 
     /// <summary>
@@ -145,24 +145,24 @@ public class DialogUIManager : MonoBehaviour {
     {
         // The last row is handled separately and closes the dialog instead of advancing past the
         // table.
-        if (DialogInfoCount < DialogInfoList.Count)
+        if (currentDialogID < DialogInfoList.Count)
         {
 
             if (playContentByWord)
             {
-                if (ParseColor(DialogInfoList[DialogInfoCount].content).Equals(content.text))
+                if (ParseColor(DialogInfoList[currentDialogID].content).Equals(content.text))
                 {
                     
                     content.text = string.Empty;
                     playContentByWord = false;
-                    DialogInfoCount++;
-                    PlayDialogByID(DialogInfoCount);
+                    currentDialogID++;
+                    PlayDialogByID(currentDialogID);
                     
                 }
                 else
                 {
                     playContentByWord = false;
-                    content.text = ParseColor(DialogInfoList[DialogInfoCount].content);
+                    content.text = ParseColor(DialogInfoList[currentDialogID].content);
 
 
                 }
@@ -171,19 +171,19 @@ public class DialogUIManager : MonoBehaviour {
             else
             {
                 
-                uiSpriteName.spriteName = string.Empty;
+                headSprite.spriteName = string.Empty;
                 content.text = string.Empty;
 
-                DialogInfoCount++;
-                PlayDialogByID(DialogInfoCount);
+                currentDialogID++;
+                PlayDialogByID(currentDialogID);
             }
         }
         else
         {
-            if (!ParseColor(DialogInfoList[DialogInfoCount].content).Equals(content.text))
+            if (!ParseColor(DialogInfoList[currentDialogID].content).Equals(content.text))
             {
                 
-                content.text = ParseColor(DialogInfoList[DialogInfoCount].content);
+                content.text = ParseColor(DialogInfoList[currentDialogID].content);
                 playContentByWord = false;
             }
             else
@@ -224,32 +224,32 @@ public class DialogUIManager : MonoBehaviour {
         if (playContentByWord && Time.realtimeSinceStartup > lastInterval + updateInterval)
         {
 
-            if (i < DialogInfoList[DialogInfoCount].content.Length)
+            if (charIndex < DialogInfoList[currentDialogID].content.Length)
             {
                 // The bracket markers become NGUI colour codes: "[" switches to red and "]" back
                 // to the body colour.
-                if (DialogInfoList[DialogInfoCount].content.Substring(i, 1).Equals("["))
+                if (DialogInfoList[currentDialogID].content.Substring(charIndex, 1).Equals("["))
                 {
                     content.text += "[ff0000]";
                 }
-                else if (DialogInfoList[DialogInfoCount].content.Substring(i, 1).Equals("]"))
+                else if (DialogInfoList[currentDialogID].content.Substring(charIndex, 1).Equals("]"))
                 {
                     content.text += "[330000]";
                 }
                 else
                 {
-                    content.text += DialogInfoList[DialogInfoCount].content.Substring(i, 1);
+                    content.text += DialogInfoList[currentDialogID].content.Substring(charIndex, 1);
                 }
-                i++;
+                charIndex++;
             }
             lastInterval = Time.realtimeSinceStartup;
         }
 
-        if (DialogInfoCount > DialogInfoList.Count)
+        if (currentDialogID > DialogInfoList.Count)
         {
-            if (DialogInfoList.ContainsKey(DialogInfoCount) && !ParseColor(DialogInfoList[DialogInfoCount].content).Equals(content.text))
+            if (DialogInfoList.ContainsKey(currentDialogID) && !ParseColor(DialogInfoList[currentDialogID].content).Equals(content.text))
             {
-                content.text = ParseColor(DialogInfoList[DialogInfoCount].content);
+                content.text = ParseColor(DialogInfoList[currentDialogID].content);
                 playContentByWord = false;
             }
             else

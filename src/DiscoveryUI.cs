@@ -139,20 +139,19 @@ public class DiscoveryUI : MonoBehaviour
         {
             return;
         }
-        string ss = levelNewUnits[BigMapUI.lastSelectID - 1];
-        string[] er = ss.Split(',');
-        foreach (string sss in er)
+        string[] waveEntries = levelNewUnits[BigMapUI.lastSelectID - 1].Split(',');
+        foreach (string waveEntry in waveEntries)
         {
-            string[] sssa = sss.Split('-'); 
-            string[] end = sssa[1].Split('+');
+            string[] waveParts = waveEntry.Split('-'); 
+            string[] unitIds = waveParts[1].Split('+');
 
             List<BaiKeItem> tempList = new List<BaiKeItem>();
 
-            foreach (string endStr in end)
+            foreach (string unitId in unitIds)
             {
-                if (endStr != string.Empty)
+                if (unitId != string.Empty)
                 {
-                    BaiKeItem bi = BaikeLockManager._instance.ReturnEnemyid(endStr);
+                    BaiKeItem bi = BaikeLockManager._instance.ReturnEnemyid(unitId);
                     if (bi != null)
                     {
                         tempList.Add(bi);
@@ -160,7 +159,7 @@ public class DiscoveryUI : MonoBehaviour
                 }
             }
             // A wave number repeated in one entry makes Add throw.
-            readList.Add(int.Parse(sssa[0]), tempList);
+            readList.Add(int.Parse(waveParts[0]), tempList);
         }
     }
 

@@ -43,7 +43,7 @@ public class DynamicGuide : MonoBehaviour
     public GameObject pauseCloseBt;
 
 
-    private Color init;
+    private Color roadColor;
 
     // Use this for initialization
     IEnumerator Start()
@@ -131,7 +131,7 @@ public class DynamicGuide : MonoBehaviour
         yield return new WaitForSeconds(1.5f);
         SkillBar.SetActive(true);
         // Road colour is saved once and restored after each skill highlight.
-        init = road.GetComponent<Renderer>().material.color;
+        roadColor = road.GetComponent<Renderer>().material.color;
 
         Skills[0].SetActive(true);
         Skills[0].transform.Find("Arrow").gameObject.SetActive(true);
@@ -149,7 +149,7 @@ public class DynamicGuide : MonoBehaviour
         Skills[0].transform.Find("Arrow").gameObject.SetActive(false);
         Skills[0].transform.Find("glow").gameObject.SetActive(false);
 
-        road.GetComponent<Renderer>().material.color = init;
+        road.GetComponent<Renderer>().material.color = roadColor;
         road.GetComponent<iTweenEvent>().Play();
         arrowRoad.SetActive(true);
 
@@ -158,7 +158,7 @@ public class DynamicGuide : MonoBehaviour
             yield return new WaitForSeconds(0.2f);
         }
 
-        road.GetComponent<Renderer>().material.color = init;
+        road.GetComponent<Renderer>().material.color = roadColor;
         road.GetComponent<iTweenEvent>().Stop();
         arrowRoad.SetActive(false);
         yield return new WaitForSeconds(8f);
@@ -177,7 +177,7 @@ public class DynamicGuide : MonoBehaviour
         Skills[1].transform.Find("Arrow").gameObject.SetActive(false);
         Skills[1].transform.Find("glow").gameObject.SetActive(false);
 
-        road.GetComponent<Renderer>().material.color = init;
+        road.GetComponent<Renderer>().material.color = roadColor;
         road.GetComponent<iTweenEvent>().Play();
         arrowRoad.SetActive(true);
 
@@ -186,7 +186,7 @@ public class DynamicGuide : MonoBehaviour
             yield return new WaitForSeconds(0.2f);
         }
 
-        road.GetComponent<Renderer>().material.color = init;
+        road.GetComponent<Renderer>().material.color = roadColor;
         road.GetComponent<iTweenEvent>().Stop();
         arrowRoad.SetActive(false);
         Skills[2].SetActive(true);

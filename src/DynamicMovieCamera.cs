@@ -79,16 +79,12 @@ public class DynamicMovieCamera : MonoBehaviour {
 		
 		int _index = 0;
 		
-		int _ret = 0;
-		
 		// Each pick is removed from the pool, so the result is a shuffled permutation, e.g. 3
 		// paths gives something like 2,0,1.
 		for(int i=0;i<retNumberSet.Capacity;i++){
 			_index = rn.Next(0,numberSet.Count);
 			
-			_ret = numberSet[_index];
-			
-			retNumberSet.Add(_ret);
+			retNumberSet.Add(numberSet[_index]);
 			
 			numberSet.RemoveAt(_index);
 		}

@@ -15,7 +15,7 @@ public class DynamicMovieCameraManager : MonoBehaviour {
 	GameObject dPlayerCameraObj;
 	
 	public static DynamicMovieCameraManager _instance;
-	DynamicMovieCamera movieCamManager;
+	DynamicMovieCamera movieCam;
 	
 	Unit target;
 	
@@ -84,9 +84,9 @@ public class DynamicMovieCameraManager : MonoBehaviour {
 		
 		dPlayerCameraObj.transform.localEulerAngles = Vector3.zero;
 		
-		movieCamManager = dPlayerCameraObj.GetComponent<DynamicMovieCamera>();
-		movieCamManager.naviRoot.lookTarget = targetUnit.transform;
-		movieCamManager.naviRoot.Play();
+		movieCam = dPlayerCameraObj.GetComponent<DynamicMovieCamera>();
+		movieCam.naviRoot.lookTarget = targetUnit.transform;
+		movieCam.naviRoot.Play();
 		
 		return true;
 	}
@@ -128,9 +128,9 @@ public class DynamicMovieCameraManager : MonoBehaviour {
 		
 		dPlayerCameraObj.transform.localEulerAngles = Vector3.zero;
 		
-		movieCamManager = dPlayerCameraObj.GetComponent<DynamicMovieCamera>();
-		movieCamManager.naviRoot.lookTarget = targetUnit.transform;
-		movieCamManager.naviRoot.Play();
+		movieCam = dPlayerCameraObj.GetComponent<DynamicMovieCamera>();
+		movieCam.naviRoot.lookTarget = targetUnit.transform;
+		movieCam.naviRoot.Play();
 		
 		return true;
 	}
@@ -170,8 +170,8 @@ public class DynamicMovieCameraManager : MonoBehaviour {
 		
 		dPlayerCameraObj.transform.localEulerAngles = Vector3.zero;
 		
-		movieCamManager = dPlayerCameraObj.GetComponent<DynamicMovieCamera>();
-		movieCamManager.naviRoot.lookTarget = targetUnit.transform;
+		movieCam = dPlayerCameraObj.GetComponent<DynamicMovieCamera>();
+		movieCam.naviRoot.lookTarget = targetUnit.transform;
 		ORPathConfig path = dPlayerCameraObj.GetComponentInChildren<ORPathConfig>();
 		// Path timing is applied only when the camera prefab has an ORPathConfig child.
 		if(path){
@@ -180,10 +180,10 @@ public class DynamicMovieCameraManager : MonoBehaviour {
 			path.effectLength = effectLen;
 			path.effectPeek = effectPeek;
 			
-			int min = Random.Range(0, movieCamManager.pathGroup.Length);
-			movieCamManager.naviRoot.SetConfigedPath(movieCamManager.pathGroup[min].gameObject.GetComponent<ORPathConfig>());
+			int pathIndex = Random.Range(0, movieCam.pathGroup.Length);
+			movieCam.naviRoot.SetConfigedPath(movieCam.pathGroup[pathIndex].gameObject.GetComponent<ORPathConfig>());
 		}
-		movieCamManager.naviRoot.Play();
+		movieCam.naviRoot.Play();
 		
 		return true;
 	}

@@ -113,7 +113,7 @@ public class GameMainUI2 : MonoBehaviour {
 	//pause
 	private bool		paused = false;
 	
-	private string 		sp = "/";
+	private string 		separator = "/";
 	
 	private bool 		useAudio = true;
 	
@@ -181,7 +181,7 @@ public class GameMainUI2 : MonoBehaviour {
 		// Labels are rewritten only when a value changes, to avoid building strings every frame.
 		if(lastLife != GameControl.GetPlayerLife()){
 			lastLife = GameControl.GetPlayerLife();
-			heartLabel.text = (lastLife).ToString() + sp + initLife.ToString();
+			heartLabel.text = (lastLife).ToString() + separator + initLife.ToString();
 		}
 		
 		if(lastMoney != ResourceManager.GetMoney()){
@@ -196,7 +196,7 @@ public class GameMainUI2 : MonoBehaviour {
 			lastWave = (float)SpawnManager.GetCurrentWaveID()/(float)SpawnManager.GetTotalWaveCount();
 			waveSlider.sliderValue = lastWave;
 		}
-		waveLabel.text = SpawnManager.GetCurrentWaveID().ToString() + sp + SpawnManager.GetTotalWaveCount().ToString();
+		waveLabel.text = SpawnManager.GetCurrentWaveID().ToString() + separator + SpawnManager.GetTotalWaveCount().ToString();
 		
 		//OnKey ESC
 		if( Input.GetKeyDown(KeyCode.Escape) )
@@ -629,7 +629,7 @@ public class GameMainUI2 : MonoBehaviour {
 	private void CaculateStars(){
 		// The base is one star. The count is only raised, never lowered, by the life thresholds
 		// below.
-		int _ca = 1;
+		int stars = 1;
 		
 		bigStar.SetActive(true);
 		killLabel.text 	= killNo.ToString();
@@ -648,13 +648,13 @@ public class GameMainUI2 : MonoBehaviour {
 		if(GameControl.gameMode == _GameMode.Standard){
 			if(GameControl.GetPlayerLife() > 10 && GameControl.GetPlayerLife()<=17){
 				starLeft.SetActive(true);
-				_ca = 2;
+				stars = 2;
 			}
 
 			if(GameControl.GetPlayerLife() >= 18 && GameControl.GetPlayerLife()<=20){
 				starLeft.SetActive(true);
 				starRight.SetActive(true);
-				_ca = 3;
+				stars = 3;
 			}	
 
 			// Each levelStar entry uses slots 0 and 1 for normal and hard Standard, slot 2 for EAG
@@ -665,8 +665,8 @@ public class GameMainUI2 : MonoBehaviour {
 			
 			int starCount = PlayerData._intance.levelStar[ "Level"+BigMapUI.lastSelectID ][lvlHard];
 			// A saved star count is only ever raised. A worse replay keeps the best result.
-			if(_ca>starCount){
-				PlayerData._intance.levelStar[ "Level"+BigMapUI.lastSelectID ][lvlHard] = _ca;
+			if(stars>starCount){
+				PlayerData._intance.levelStar[ "Level"+BigMapUI.lastSelectID ][lvlHard] = stars;
 			}
 			
 			//spawned GEMS
@@ -685,20 +685,20 @@ public class GameMainUI2 : MonoBehaviour {
 			// 1.
 			if(GameControl.GetPlayerLife() >= 6 && GameControl.GetPlayerLife()<=15){
 				starLeft.SetActive(true);
-				_ca = 2;
+				stars = 2;
 			}
 
 			if(GameControl.GetPlayerLife() >= 16 && GameControl.GetPlayerLife()<=20){
 				starLeft.SetActive(true);
 				starRight.SetActive(true);
-				_ca = 3;
+				stars = 3;
 			}
 			
 			int lvlHard = 2;
 			
 			int starCount = PlayerData._intance.levelStar[ "Level"+BigMapUI.lastSelectID ][lvlHard];
-			if(_ca>starCount){
-				PlayerData._intance.levelStar[ "Level"+BigMapUI.lastSelectID ][lvlHard] = _ca;
+			if(stars>starCount){
+				PlayerData._intance.levelStar[ "Level"+BigMapUI.lastSelectID ][lvlHard] = stars;
 			}
 			
 			//spawned GEMS
@@ -997,7 +997,7 @@ public class GameMainUI2 : MonoBehaviour {
 			return;
 	}
 	
-	void OnApplicationPause(bool pp){
+	void OnApplicationPause(bool pauseStatus){
 		if(Application.platform == RuntimePlatform.WindowsEditor ||
 			Application.platform == RuntimePlatform.WindowsPlayer	
 		)

@@ -10,12 +10,12 @@ public class HeroGuide : MonoBehaviour {
 	public GameObject[] hint;
 	public UIButton[] click;
 
-	private int i;
+	private int step;
 	private bool autoplay = true;
 
 	// Use this for initialization
 	IEnumerator Start () {
-		i = 0;
+		step = 0;
 		// Runs only on level 3 while Guide[2] is 0. The flag is saved before anything is shown, so
 		// quitting mid-tutorial won't replay it.
 		if (PlayerData._intance.currentLevel==3 && PlayerData._intance.Guide[2]==0) {
@@ -35,9 +35,9 @@ public class HeroGuide : MonoBehaviour {
 	public void PlayNextGuide()
 	{
 		// Stops at Guide18; later calls do nothing.
-		if (i < 18) {
-			i++;
-			StartCoroutine ("Guide" + i);
+		if (step < 18) {
+			step++;
+			StartCoroutine ("Guide" + step);
 		}
 	}
 
@@ -46,9 +46,9 @@ public class HeroGuide : MonoBehaviour {
 		yield return null;
 		hint [0].SetActive (false);
 		hint [1].SetActive (true);
-		// Each step sets i to its own number, so PlayNextGuide continues from here however the
+		// Each step stores its own number in step, so PlayNextGuide continues from here however the
 		// step was reached.
-		i = 1;
+		step = 1;
 		// After 6 seconds this advances on its own only if the hint is still shown. If the player
 		// already moved on, no second step starts.
 		yield return new WaitForSeconds(6);
@@ -62,7 +62,7 @@ public class HeroGuide : MonoBehaviour {
 	{
 		hint [1].SetActive (false);
 		hint [2].SetActive (true);
-		i = 2;
+		step = 2;
 		yield return new WaitForSeconds(6);
 		if(hint [2].activeSelf)
 		{
@@ -74,7 +74,7 @@ public class HeroGuide : MonoBehaviour {
 	{
 		hint [2].SetActive (false);
 		hint [3].SetActive (true);
-		i = 3;
+		step = 3;
 		yield return new WaitForSeconds(6);
 		if(hint [3].activeSelf)
 		{
@@ -86,7 +86,7 @@ public class HeroGuide : MonoBehaviour {
 	{
 		hint [3].SetActive (false);
 		hint [4].SetActive (true);
-		i = 4;
+		step = 4;
 		yield return new WaitForSeconds(6);
 		if(hint [4].activeSelf)
 		{
@@ -96,7 +96,7 @@ public class HeroGuide : MonoBehaviour {
 
 	public IEnumerator Guide5()
 	{
-		i = 5;
+		step = 5;
 		// Each later step hides the previous arrow and button and shows the next pair. The arrow
 		// and click arrays share indices.
 		arrow [0].SetActive (true);
@@ -106,7 +106,7 @@ public class HeroGuide : MonoBehaviour {
 
 	public IEnumerator Guide6()
 	{
-		i = 6;
+		step = 6;
 		arrow [0].SetActive (false);
 		click [0].gameObject.SetActive (false);
 		arrow [4].SetActive (true);
@@ -116,7 +116,7 @@ public class HeroGuide : MonoBehaviour {
 
 	public IEnumerator Guide7()
 	{
-		i = 7;
+		step = 7;
 		arrow [4].SetActive (false);
 		click [4].gameObject.SetActive (false);
 		arrow [1].SetActive (true);
@@ -126,7 +126,7 @@ public class HeroGuide : MonoBehaviour {
 
 	public IEnumerator Guide8()
 	{
-		i = 8;
+		step = 8;
 		arrow [1].SetActive (false);
 		click [1].gameObject.SetActive (false);
 		arrow [2].SetActive (true);
@@ -136,7 +136,7 @@ public class HeroGuide : MonoBehaviour {
 
 	public IEnumerator Guide9()
 	{
-		i = 9;
+		step = 9;
 		arrow [2].SetActive (false);
 		click [2].gameObject.SetActive (false);
 		arrow [6].SetActive (true);
@@ -146,7 +146,7 @@ public class HeroGuide : MonoBehaviour {
 
 	public IEnumerator Guide10()
 	{
-		i = 10;
+		step = 10;
 		arrow [6].SetActive (false);
 		click [6].gameObject.SetActive (false);
 		arrow [2].SetActive (true);
@@ -156,7 +156,7 @@ public class HeroGuide : MonoBehaviour {
 
 	public IEnumerator Guide11()
 	{
-		i = 11;
+		step = 11;
 		arrow [2].SetActive (false);
 		click [2].gameObject.SetActive (false);
 		arrow [7].SetActive (true);
@@ -166,7 +166,7 @@ public class HeroGuide : MonoBehaviour {
 
 	public IEnumerator Guide12()
 	{
-		i = 12;
+		step = 12;
 		arrow [7].SetActive (false);
 		click [7].gameObject.SetActive (false);
 		arrow [2].SetActive (true);
@@ -176,7 +176,7 @@ public class HeroGuide : MonoBehaviour {
 
 	public IEnumerator Guide13()
 	{
-		i = 13;
+		step = 13;
 		arrow [2].SetActive (false);
 		click [2].gameObject.SetActive (false);
 		arrow [8].SetActive (true);
@@ -186,7 +186,7 @@ public class HeroGuide : MonoBehaviour {
 
 	public IEnumerator Guide14()
 	{
-		i = 14;
+		step = 14;
 		arrow [8].SetActive (false);
 		click [8].gameObject.SetActive (false);
 		arrow [2].SetActive (true);
@@ -196,7 +196,7 @@ public class HeroGuide : MonoBehaviour {
 
 	public IEnumerator Guide15()
 	{
-		i = 15;
+		step = 15;
 		arrow [2].SetActive (false);
 		click [2].gameObject.SetActive (false);
 		arrow [9].SetActive (true);
@@ -206,7 +206,7 @@ public class HeroGuide : MonoBehaviour {
 
 	public IEnumerator Guide16()
 	{
-		i = 16;
+		step = 16;
 		arrow [9].SetActive (false);
 		click [9].gameObject.SetActive (false);
 		arrow [2].SetActive (true);
@@ -216,7 +216,7 @@ public class HeroGuide : MonoBehaviour {
 
 	public IEnumerator Guide17()
 	{
-		i = 17;
+		step = 17;
 		arrow [2].SetActive (false);
 		click [2].gameObject.SetActive (false);
 		arrow [3].SetActive (true);
@@ -226,7 +226,7 @@ public class HeroGuide : MonoBehaviour {
 
 	public IEnumerator Guide18()
 	{
-		i = 18;
+		step = 18;
 		arrow [3].SetActive (false);
 		click [3].gameObject.SetActive (false);
 		arrow [5].SetActive (true);

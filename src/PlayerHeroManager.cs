@@ -24,7 +24,7 @@ public class PlayerHeroManager : MonoBehaviour
 
     int heroDeadCount;
 
-    private bool dealing;
+    private bool respawnPending;
 
     private float life;
     private float deadCountDown;
@@ -85,20 +85,20 @@ public class PlayerHeroManager : MonoBehaviour
         hero.unitHeroAttack.lastHoldPos = spawnPoint.position;
 
         focus = hero.transform.FindChild("Select").gameObject;
-        dealing = false;
+        respawnPending = false;
     }
 
     void Update()
     {
         if (hero != null)
         {
-            if (hero.IsDead() && !dealing)
+            if (hero.IsDead() && !respawnPending)
             {
                 // Moving spawnPoint makes the delayed SpawnHero revive the hero where it died.
                 spawnPoint.position = hero.thisT.position;
-                // dealing stays true until SpawnHero runs, so one death schedules one respawn and
+                // respawnPending stays true until SpawnHero runs, so one death schedules one respawn and
                 // counts once.
-                dealing = true;
+                respawnPending = true;
                 deadCountDown = rebornTime;
                 Invoke("SpawnHero", rebornTime);
                 heroDeadCount++;

@@ -6,7 +6,7 @@ public class ShopGuide : MonoBehaviour {
 	public GameObject guide;
 	public GameObject[] arrow;
 	public GameObject[] hint;
-	int i;
+	int step;
 	bool autoplay=true;
 	
 	public UIButton[] click;
@@ -19,7 +19,7 @@ public class ShopGuide : MonoBehaviour {
 	/// starts, so quitting midway does not replay it. Otherwise the object disables itself.
 	/// </summary>
 	IEnumerator Start () {
-		i= 0;
+		step= 0;
 		if(PlayerData._intance.currentLevel == 3 && PlayerData._intance.Guide[3]==0)
 		{
 			PlayerData._intance.Guide[3] = 1;
@@ -38,7 +38,7 @@ public class ShopGuide : MonoBehaviour {
 		yield return null;
 		hint[0].SetActive(false);
 		hint[1].SetActive(true);
-		i =1;
+		step =1;
 		// The chain moves on after 6 s only if this hint is still showing. Hiding it stops the
 		// chain.
 		yield return new WaitForSeconds(6);
@@ -50,7 +50,7 @@ public class ShopGuide : MonoBehaviour {
 				hint[1].SetActive(false);
 		
 		hint[2].SetActive(true);
-		i =2;
+		step =2;
 		yield return new WaitForSeconds(6);
 		if(hint[2].activeSelf)
 			StartCoroutine("Guide3");
@@ -59,7 +59,7 @@ public class ShopGuide : MonoBehaviour {
 	{
 		hint[2].SetActive(false);
 		hint[3].SetActive(true);
-		i =3;
+		step =3;
 		yield return new WaitForSeconds(6);
 		if(hint[3].activeSelf)
 			StartCoroutine("Guide4");
@@ -68,14 +68,14 @@ public class ShopGuide : MonoBehaviour {
 	{
 		hint[3].SetActive(false);
 		hint[4].SetActive(true);
-		i =4;
+		step =4;
 		yield return new WaitForSeconds(6);
 		if(hint[4].activeSelf)
 			StartCoroutine("Guide5");
 	}
 	public IEnumerator Guide5()
 	{
-		i =5;
+		step =5;
 		autoplay=false;
 		// Steps 5 to 7 show one arrow and button pair at a time and hide the previous pair.
 		arrow[0].SetActive(true);
@@ -84,7 +84,7 @@ public class ShopGuide : MonoBehaviour {
 	}
 	public IEnumerator Guide6()
 	{
-		i =6;
+		step =6;
 		arrow[0].SetActive(false);
 		click[0].gameObject.SetActive(false);
 		arrow[1].SetActive(true);
