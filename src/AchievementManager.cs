@@ -103,14 +103,14 @@ public class AchievementManager : MonoBehaviour
     /// </summary>
     private int GetAchievementByName(string achievementName)
     {
-        int foundAchievement = -1;
+        int foundID = -1;
         try
         {
             foreach (KeyValuePair<int, AchievementItem> a in ACHIEVEMENTS_MAIN)
             {
                 if (achievementName == a.Value.name)
                 {
-                    foundAchievement = a.Key;
+                    foundID = a.Key;
                 }
             }
         }
@@ -119,8 +119,8 @@ public class AchievementManager : MonoBehaviour
             Debug.LogWarning("achievement not found - return default value");
             Debug.LogWarning(ex);
         }
-        if (foundAchievement == -1) { Debug.LogWarning("achievement not found - return default value"); }
-        return foundAchievement;
+        if (foundID == -1) { Debug.LogWarning("achievement not found - return default value"); }
+        return foundID;
     }
     private AchievementItem GetAchievementByID(int _id)
     {
@@ -249,23 +249,23 @@ public class AchievementManager : MonoBehaviour
     /// </summary>
     private void SaveAchievement(AchievementItem achievementitem, int achievementID)
     {
-        TsvElement achievementListelement = tsvio.rootElement;
+        TsvElement root = tsvio.rootElement;
 
-        achievementListelement["AchievementRecord > Achievement" + achievementID + " > currentProgress"].attr.array = new string[1] { achievementitem.currentProgress.ToString() };
+        root["AchievementRecord > Achievement" + achievementID + " > currentProgress"].attr.array = new string[1] { achievementitem.currentProgress.ToString() };
         tsvio.SaveTo(datapath);
     }
     private void SaveAchievement(AchievementItem achievementitem,int achievementID,string locked)
     {
-        TsvElement achievementListelement = tsvio.rootElement;
+        TsvElement root = tsvio.rootElement;
 
-        achievementListelement["AchievementRecord > Achievement" + achievementID + " > currentProgress"].attr.array = new string[1] { achievementitem.currentProgress.ToString() };
-        if (locked.ToString().Equals("false"))
+        root["AchievementRecord > Achievement" + achievementID + " > currentProgress"].attr.array = new string[1] { achievementitem.currentProgress.ToString() };
+        if (locked.Equals("false"))
         {
-            achievementListelement["AchievementRecord > Achievement" + achievementID + " > locked"].attr.array = new string[1] { "0" };
+            root["AchievementRecord > Achievement" + achievementID + " > locked"].attr.array = new string[1] { "0" };
         }
-        else if (locked.ToString().Equals("true"))
+        else if (locked.Equals("true"))
         {
-            achievementListelement["AchievementRecord > Achievement" + achievementID + " > gotReward"].attr.array = new string[1] { "1" };
+            root["AchievementRecord > Achievement" + achievementID + " > gotReward"].attr.array = new string[1] { "1" };
         }
         tsvio.SaveTo(datapath);
     }

@@ -136,10 +136,10 @@ public class BaiKeManager : MonoBehaviour {
             SpwanBaikeItem(1, 40, enemyPanel.transform);
         ShowBaikeItem(baikeList[1],false);
     }
-    private void SpwanBaikeItem(int p1, int p2, Transform parentTransform)
+    private void SpwanBaikeItem(int firstId, int endId, Transform parentTransform)
     {
-        // p2 is exclusive; every index in [p1, p2) must exist in baikeList or the lookup throws.
-        for (int index = p1; index < p2; index++)
+        // endId is exclusive; every index in [firstId, endId) must exist in baikeList or the lookup throws.
+        for (int index = firstId; index < endId; index++)
         {
             baikeClone = (GameObject)Instantiate(Resources.Load("BaikeItem"));
             baikeClone.transform.parent = parentTransform;
@@ -149,8 +149,8 @@ public class BaiKeManager : MonoBehaviour {
 
 
             // Entries are spaced 135 units apart from x = -285, and the position is relative to
-            // p1, so both panels start at the same x.
-            baikeClone.transform.localPosition = new Vector3(-285 + (index - p1) * 135, 0, -1);
+            // firstId, so both panels start at the same x.
+            baikeClone.transform.localPosition = new Vector3(-285 + (index - firstId) * 135, 0, -1);
             baikeClone.transform.localScale = new Vector3(1f, 1f, 1f);
         }
     }

@@ -140,10 +140,10 @@ public class PlayerData : MonoBehaviour
 		foreach(string element in cs)
 		{	
 			string[] ary = tsvio.GetAttributes<string>("PlayerUserData > Hero > "+element);
-			ObscuredInt[] unlocked = new ObscuredInt[ary.Length];
+			ObscuredInt[] levels = new ObscuredInt[ary.Length];
 			for(int j=0; j<ary.Length; j++)
-				unlocked[j] = int.Parse(ary[j]);
-			hero.Add(element, unlocked);
+				levels[j] = int.Parse(ary[j]);
+			hero.Add(element, levels);
 		}
 
 		sec = tsvio.rootElement["PlayerUserData > Technic"];
@@ -156,13 +156,13 @@ public class PlayerData : MonoBehaviour
 			t.level = int.Parse(tsvio.GetAttributes<string>("PlayerUserData > Technic > "+element+" > level")[0]);
 			// Only level is written back by SavePlayerData, so a changed cost array is not
 			// persisted.
-			string[] a = tsvio.GetAttributes<string>("PlayerUserData > Technic > "+element+" > cost");
+			string[] costTexts = tsvio.GetAttributes<string>("PlayerUserData > Technic > "+element+" > cost");
 
-			ObscuredInt[] b = new ObscuredInt[a.Length];
-			for(int i=0; i<a.Length; i++)
-				b[i] = int.Parse(a[i]);
+			ObscuredInt[] costs = new ObscuredInt[costTexts.Length];
+			for(int i=0; i<costTexts.Length; i++)
+				costs[i] = int.Parse(costTexts[i]);
 
-			t.cost = b;
+			t.cost = costs;
 			technic.Add(element, t);
 		}
 
@@ -173,10 +173,10 @@ public class PlayerData : MonoBehaviour
 		foreach(string element in cs)
 		{	
 			string[] ary = tsvio.GetAttributes<string>("PlayerUserData > LevelStar > "+element);
-			ObscuredInt[] unlocked = new ObscuredInt[ary.Length];
+			ObscuredInt[] stars = new ObscuredInt[ary.Length];
 			for(int j=0; j<ary.Length; j++)
-				unlocked[j] = int.Parse(ary[j]);
-			levelStar.Add(element, unlocked);
+				stars[j] = int.Parse(ary[j]);
+			levelStar.Add(element, stars);
 		}
 
 		string[] eag_nums = tsvio.GetAttributes<string>("PlayerUserData > EAGNumber");
@@ -185,8 +185,7 @@ public class PlayerData : MonoBehaviour
 				EAGNumber[k] = int.Parse(eag_nums[k]);
 
 		var ids = new List<int>();
-		string[] s2 = tsvio.GetAttributes<string>("PlayerUserData > Guide");
-		foreach(string s in s2)
+		foreach(string s in tsvio.GetAttributes<string>("PlayerUserData > Guide"))
 		{
 			ids.Add(int.Parse(s));
 		}
