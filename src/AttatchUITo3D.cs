@@ -9,7 +9,7 @@ public class AttatchUITo3D : MonoBehaviour
 	private UIButton bt;
 	private UISprite sprite;
 	private UIButtonMessage msg;
-	private iTweenEvent e;
+	private iTweenEvent tweenEvent;
 	private bool outside,check = true;
 	private float x, y, spaceB = 48, spaceS = 32;
 	private Vector3 pos, scaleS = new Vector3(36,36,1), scaleB = new Vector3(66,61,1);
@@ -19,9 +19,9 @@ public class AttatchUITo3D : MonoBehaviour
 		sprite = transform.Find("Button/Background").GetComponent<UISprite>();
 		bt = transform.Find("Button").GetComponent<UIButton>();
 		msg = transform.Find("Button").GetComponent<UIButtonMessage>();
-		e = bt.GetComponent<iTweenEvent>();
+		tweenEvent = bt.GetComponent<iTweenEvent>();
 		
-		e.Play();
+		tweenEvent.Play();
 	}
 	
 	private void Update()
@@ -73,7 +73,7 @@ public class AttatchUITo3D : MonoBehaviour
 				{
 					sprite.MakePixelPerfect();
 
-        	e.Stop();
+        	tweenEvent.Stop();
         	msg.enabled = false;
         	bt.enabled = false;
       	}
@@ -88,7 +88,7 @@ public class AttatchUITo3D : MonoBehaviour
 					msg.enabled = true;
 					bt.transform.localScale = Vector3.one;
 					sprite.MakePixelPerfect();
-					e.Play();
+					tweenEvent.Play();
 					bt.enabled = true;
 				}
 				

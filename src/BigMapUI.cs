@@ -269,8 +269,7 @@ public class BigMapUI : MonoBehaviour
 				}
 				for(int i = 1;i<= star;i++)
 				{
-					var sss = "flag"+i;
-					go.Find(sss).gameObject.SetActive(true);
+					go.Find("flag"+i).gameObject.SetActive(true);
 				}
 			}
 			else if(j == PlayerData._intance.currentLevel && !IsGuideShow())

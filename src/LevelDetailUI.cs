@@ -101,24 +101,24 @@ public class LevelDetailUI : MonoBehaviour
     {
         // Per level: [0] story stars, [1] hard stars, [2] survival stars, [3] boss wins, as read
         // below.
-        ObscuredInt[] info = PlayerData._intance.levelStar["Level" + BigMapUI.lastSelectID];
-        int k1 = 0;
+        ObscuredInt[] stars = PlayerData._intance.levelStar["Level" + BigMapUI.lastSelectID];
+        int starOffset = 0;
         // Three stars per mode in order, so mode i uses star3i+1 to star3i+3; e.g. 2 hard stars
         // light star4 and star5.
         for (int i = 0; i < 3; i++)
         {
-            for (int j = 0; j < info[i]; j++)
+            for (int j = 0; j < stars[i]; j++)
             {
-                starParent.Find("star" + (k1 + 1 + j)).GetComponent<TweenColor>().enabled = true;
+                starParent.Find("star" + (starOffset + 1 + j)).GetComponent<TweenColor>().enabled = true;
             }
-            k1 = k1 + 3;
+            starOffset = starOffset + 3;
         }
 
         int onlyBossScore = PlayerData._intance.levelStar["Level" + BigMapUI.lastSelectID][3];
         winBossNo.text = onlyBossScore.ToString();
 
         // Survival and boss both unlock as soon as story or hard has at least one star.
-        int maxValue = Mathf.Max(info[0], info[1]);
+        int maxValue = Mathf.Max(stars[0], stars[1]);
 
         if (maxValue > 0)
         {
@@ -133,7 +133,7 @@ public class LevelDetailUI : MonoBehaviour
             if (BigMapUI.lastSelectID == (int)PlayerData._intance.currentLevel - 1)
             {
                 //判断是否解锁的是生存模式
-                if (info[2] < 1)
+                if (stars[2] < 1)
                 {
                     EAGBt.transform.Find("New").gameObject.SetActive(true);
                 }

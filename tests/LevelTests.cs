@@ -366,7 +366,7 @@ public class LevelTests : WorldTest
         return list;
     }
 
-    // ---- issue 7: the battle's flow ----
+    // ---- the battle's flow ----
 
     [Fact]
     public void Job18_HudShowsLivesMoneyAndWaves()
@@ -539,7 +539,7 @@ public class LevelTests : WorldTest
         NoErrors();
     }
 
-    // ---- issue 8: building, the tower menu, screen skills ----
+    // ---- building, the tower menu, screen skills ----
 
     [Fact]
     public void Job21_PlatformTapBuildsAffordableTowerAndSaysWhyNot()
